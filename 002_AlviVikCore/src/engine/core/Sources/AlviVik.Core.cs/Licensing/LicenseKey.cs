@@ -1,0 +1,8 @@
+namespace AlviVik.Core.Licensing;
+
+public enum LicenseKeyErrorKind
+{
+    Malformed,
+    UnsupportedVersion,
+    BadSignatureLength
+}

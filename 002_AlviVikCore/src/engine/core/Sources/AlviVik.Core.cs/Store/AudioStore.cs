@@ -1,0 +1,14 @@
+namespace AlviVik.Core.Store;
+
+public enum AudioContent
+{
+    Audio,
+    Silent,
+    Unreadable
+}
+
+public enum InboxCommitAction
+{
+    Commit,
+    RefusePartFileMissing
+}

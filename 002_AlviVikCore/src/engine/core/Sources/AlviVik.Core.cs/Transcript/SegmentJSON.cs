@@ -1,0 +1,7 @@
+namespace AlviVik.Core.Transcript;
+
+public enum Channel
+{
+    Mic,
+    System
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Runtime.Versioning;
+using Windows.Win32.Foundation;
+using Windows.Win32.System.Com;
+
+namespace Windows.Win32.Graphics.Direct3D11;
+
+[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
+[global::System.Runtime.InteropServices.GuidAttribute("DA6FEA51-564C-4487-9810-F0D0F9B4E3A5")]
+[global::System.Runtime.Versioning.SupportedOSPlatformAttribute("windows6.1")]
+internal unsafe partial struct ID3D11SamplerState_unmanaged : global::Windows.Win32.IComIID
+{
+    private void** lpVtbl;
+
+    internal HRESULT QueryInterface<[global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMembersAttribute(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields)] T>(out T ppvObject)
+        where T : class
+    {
+        void* object_local = default;
+        try
+        {
+            global::System.Guid riid = ComOrWinRTObjectMarshaller.GetIID<T>();
+            HRESULT __retval = QueryInterface(&riid, &object_local);
+            ppvObject = (T)ComOrWinRTObjectMarshaller.ConvertToManaged((nint)object_local);
+            return __retval;
+        }
+        finally
+        {
+            if ((nuint)(nint)object_local != 0u)
+            {
+                global::System.Runtime.InteropServices.Marshal.Release((nint)object_local);
+            }
+        }
+    }
+
+    [global::System.Runtime.CompilerServices.OverloadResolutionPriorityAttribute(1)]
+    internal void GetPrivateData(in global::System.Guid guid, ref uint pDataSize, [global::System.Runtime.InteropServices.OptionalAttribute] global::System.Span<byte> pData)
+    {
+        fixed (byte* pData_local = &pData.GetPinnableReference())
+        fixed (global::System.Guid* guid_local = &guid)
+        {
+            GetPrivateData(guid_local, ref pDataSize, pData_local);
+        }
+    }
+
+    internal void SetPrivateData(in global::System.Guid guid, [global::System.Runtime.InteropServices.OptionalAttribute] global::System.ReadOnlySpan<byte> pData)
+    {
+        fixed (byte* pData_local = &pData.GetPinnableReference())
+        fixed (global::System.Guid* guid_local = &guid)
+        {
+            SetPrivateData(guid_local, (uint)pData.Length, pData_local);
+        }
+    }
+
+    [global::System.Runtime.CompilerServices.OverloadResolutionPriorityAttribute(1)]
+    internal void SetPrivateDataInterface(in global::System.Guid guid, [global::System.Runtime.InteropServices.OptionalAttribute] IUnknown* pData)
+    {
+        fixed (global::System.Guid* guid_local = &guid)
+        {
+            SetPrivateDataInterface(guid_local, pData);
+        }
+    }
+
+    [global::System.Runtime.CompilerServices.OverloadResolutionPriorityAttribute(1)]
+    internal void GetDesc(out D3D11_SAMPLER_DESC pDesc)
+    {
+        fixed (D3D11_SAMPLER_DESC* pDesc_local = &pDesc)
+        {
+            GetDesc(pDesc_local);
+        }
+    }
+
+    internal static readonly global::System.Guid IID_Guid = new global::System.Guid(0xDA6FEA51, 0x564C, 0x4487, 0x98, 0x10, 0xF0, 0xD0, 0xF9, 0xB4, 0xE3, 0xA5);
+}

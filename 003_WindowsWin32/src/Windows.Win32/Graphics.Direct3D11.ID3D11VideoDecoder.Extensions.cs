@@ -1,0 +1,45 @@
+namespace Windows.Win32;
+
+[System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
+internal static class Graphics_Direct3D11_ID3D11VideoDecoder_Extensions
+{
+    internal static unsafe void GetPrivateData(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoDecoder @this, in global::System.Guid guid, ref uint pDataSize, [global::System.Runtime.InteropServices.Optional] global::System.Span<byte> pData)
+    {
+        fixed (byte* _pData = &pData.GetPinnableReference())
+        fixed (global::System.Guid* _guid = &guid)
+        
+            @this.GetPrivateData(_guid, ref pDataSize, _pData);
+    }
+
+    [global::System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
+    internal static unsafe void SetPrivateData(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoDecoder @this, in global::System.Guid guid, [global::System.Runtime.InteropServices.Optional] global::System.ReadOnlySpan<byte> pData)
+    {
+        fixed (byte* _pData = &pData.GetPinnableReference())
+        fixed (global::System.Guid* _guid = &guid)
+        
+            @this.SetPrivateData(_guid, (uint)pData.Length, _pData);
+    }
+
+    internal static unsafe void SetPrivateDataInterface(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoDecoder @this, in global::System.Guid guid, [global::System.Runtime.InteropServices.Optional] global::System.Object? pData)
+    {
+        fixed (global::System.Guid* _guid = &guid)
+        
+            @this.SetPrivateDataInterface(_guid, pData);
+    }
+
+    internal static unsafe void GetCreationParameters(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoDecoder @this, out Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_DECODER_DESC pVideoDesc, out Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_DECODER_CONFIG pConfig)
+    {
+        fixed (Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_DECODER_CONFIG* _pConfig = &pConfig)
+        fixed (Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_DECODER_DESC* _pVideoDesc = &pVideoDesc)
+        
+            @this.GetCreationParameters(_pVideoDesc, _pConfig);
+    }
+
+    internal static unsafe void GetDriverHandle(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoDecoder @this, out global::Microsoft.Win32.SafeHandles.SafeFileHandle pDriverHandle)
+    {
+        pDriverHandle = new global::Microsoft.Win32.SafeHandles.SafeFileHandle((nint)0, true);
+        Windows.Win32.Foundation.HANDLE _pDriverHandle_local;
+        @this.GetDriverHandle(&_pDriverHandle_local);
+        global::System.Runtime.InteropServices.Marshal.InitHandle(pDriverHandle, (nint)_pDriverHandle_local.Value);
+    }
+}

@@ -1,0 +1,74 @@
+namespace Windows.Win32;
+
+[System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
+internal static class Graphics_Direct3D11_ID3D11VideoProcessorEnumerator_Extensions
+{
+    internal static unsafe void GetPrivateData(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessorEnumerator @this, in global::System.Guid guid, ref uint pDataSize, [global::System.Runtime.InteropServices.Optional] global::System.Span<byte> pData)
+    {
+        fixed (byte* _pData = &pData.GetPinnableReference())
+        fixed (global::System.Guid* _guid = &guid)
+        
+            @this.GetPrivateData(_guid, ref pDataSize, _pData);
+    }
+
+    [global::System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
+    internal static unsafe void SetPrivateData(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessorEnumerator @this, in global::System.Guid guid, [global::System.Runtime.InteropServices.Optional] global::System.ReadOnlySpan<byte> pData)
+    {
+        fixed (byte* _pData = &pData.GetPinnableReference())
+        fixed (global::System.Guid* _guid = &guid)
+        
+            @this.SetPrivateData(_guid, (uint)pData.Length, _pData);
+    }
+
+    internal static unsafe void SetPrivateDataInterface(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessorEnumerator @this, in global::System.Guid guid, [global::System.Runtime.InteropServices.Optional] global::System.Object? pData)
+    {
+        fixed (global::System.Guid* _guid = &guid)
+        
+            @this.SetPrivateDataInterface(_guid, pData);
+    }
+
+    internal static unsafe void GetVideoProcessorContentDesc(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessorEnumerator @this, out Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_CONTENT_DESC pContentDesc)
+    {
+        fixed (Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_CONTENT_DESC* _pContentDesc = &pContentDesc)
+        
+        {
+            @this.GetVideoProcessorContentDesc(_pContentDesc);
+        }
+    }
+
+    internal static unsafe void GetVideoProcessorCaps(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessorEnumerator @this, out Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_CAPS pCaps)
+    {
+        fixed (Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_CAPS* _pCaps = &pCaps)
+        
+        {
+            @this.GetVideoProcessorCaps(_pCaps);
+        }
+    }
+
+    internal static unsafe void GetVideoProcessorRateConversionCaps(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessorEnumerator @this, uint TypeIndex, out Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_RATE_CONVERSION_CAPS pCaps)
+    {
+        fixed (Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_RATE_CONVERSION_CAPS* _pCaps = &pCaps)
+        
+        {
+            @this.GetVideoProcessorRateConversionCaps(TypeIndex, _pCaps);
+        }
+    }
+
+    internal static unsafe void GetVideoProcessorCustomRate(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessorEnumerator @this, uint TypeIndex, uint CustomRateIndex, out Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_CUSTOM_RATE pRate)
+    {
+        fixed (Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_CUSTOM_RATE* _pRate = &pRate)
+        
+        {
+            @this.GetVideoProcessorCustomRate(TypeIndex, CustomRateIndex, _pRate);
+        }
+    }
+
+    internal static unsafe void GetVideoProcessorFilterRange(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessorEnumerator @this, Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_FILTER Filter, out Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_FILTER_RANGE pRange)
+    {
+        fixed (Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_PROCESSOR_FILTER_RANGE* _pRange = &pRange)
+        
+        {
+            @this.GetVideoProcessorFilterRange(Filter, _pRange);
+        }
+    }
+}

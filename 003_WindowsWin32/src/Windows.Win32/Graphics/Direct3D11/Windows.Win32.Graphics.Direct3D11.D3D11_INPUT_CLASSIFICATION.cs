@@ -1,0 +1,15 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using Windows.Win32.Foundation;
+using Windows.Win32.Graphics.Dxgi.Common;
+using static Windows.Win32.PInvoke;
+
+namespace Windows.Win32.Graphics.Direct3D11;
+
+[GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
+internal enum D3D11_INPUT_CLASSIFICATION : int
+{
+    D3D11_INPUT_PER_VERTEX_DATA = 0,
+    D3D11_INPUT_PER_INSTANCE_DATA = 1,
+}
