@@ -26,3 +26,8 @@ public abstract record YamlNode
         public override int GetHashCode() => Pairs.Count;
     }
 }
+
+/// <summary>
+/// One key and its node in a mapping the note header writes, in document order.
+/// </summary>
+public sealed record YamlPair(string Key, YamlNode Value);

@@ -180,7 +180,7 @@ public sealed partial class Store
         if (note.SourceUuid.Length == 0)
             return new List<string>();
 
-        var recordings = Inbox.Scan(this, TimeZoneInfo.Utc).recordings
+        var recordings = Inbox.Scan(this, TimeZoneInfo.Utc).Recordings
             .Where(r => r.SourceUuid == note.SourceUuid)
             .ToList();
         if (recordings.Count == 0)

@@ -358,7 +358,7 @@ public static class Inbox
             };
             try
             {
-                store.WriteNote(note, null, audio: recording.Audio);
+                store.WriteNote(note, null, mediaSource: recording.Audio);
             }
             catch (Exception e) when (e is StoreException or IOException or UnauthorizedAccessException)
             {
@@ -445,7 +445,7 @@ public static class Inbox
         string? landedRelative = landed is null ? null : AppendingRelative(store.Root, landed);
         try
         {
-            store.WriteNote(corrected, audio: recording.Audio);
+            store.WriteNote(corrected, mediaSource: recording.Audio);
         }
         catch (Exception e) when (e is StoreException or IOException or UnauthorizedAccessException)
         {

@@ -57,3 +57,6 @@ public static class PillPlacement
         return (x, y);
     }
 }
+
+/// <summary>What the anchor is: the focused element's rectangle, the caret's, or the pointer's.</summary>
+public enum AnchorKind { Element, Caret, Pointer }

@@ -9,3 +9,5 @@ public readonly record struct ModifierEvent(ModifierEventKind Kind, double Time)
     public static ModifierEvent CtrlUp(double t) => new(ModifierEventKind.CtrlUp, t);
     public static ModifierEvent OtherKey(double t) => new(ModifierEventKind.OtherKey, t);
 }
+
+public enum ModifierEventKind { CtrlDown, CtrlUp, OtherKey }

@@ -9,7 +9,7 @@ public static class ChannelExtensions
 {
     public static string SpeakerPrefix(this Channel channel) => channel switch
     {
-        Channel.Microphone => "mic:",
+        Channel.Mic => "mic:",
         _ => "sys:",
     };
 }

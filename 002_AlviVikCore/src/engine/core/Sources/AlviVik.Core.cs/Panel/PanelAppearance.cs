@@ -29,6 +29,7 @@ public enum Phase
     Idle,
     Requesting,
     Recording,
+    Refining,
     Saving,
     Saved,
     Failed
