@@ -92,7 +92,7 @@ public static class RecordCli {
     return true;
   }
 
-  private const string LicencePublicKey = "REPLACE_WITH_LICENCE_PUBLIC_KEY";
+  private const string LicencePublicKey = LicenseVerifier.LicensePublicKey;
 
   // The SAME settings file the product reads, so the CLI records with THIS purchase's pro/free choice
   // (spec §9.3). Read directly and tolerantly: a missing, unreadable, or field-less file means free (spec §12.1).

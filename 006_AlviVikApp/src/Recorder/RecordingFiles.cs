@@ -47,7 +47,7 @@ public static class RecordingFiles {
       new("started_at", startedIso),
       new("transcript", transcript),
     };
-    return StrictUtf8.Bytes(AppleJson.Write(members, sorted: true, topLevel: true));
+    return StrictUtf8.Bytes(AppleJson.Write(members, pretty: true, sortedKeys: true));
   }
 
   /// <summary>
@@ -101,7 +101,7 @@ public static class RecordingFiles {
   /// <summary>True when the failure is the disk being full (spec §9).</summary>
   public static bool IsDiskFull(Exception exception) {
     for (Exception? e = exception; e is not null; e = e.InnerException) {
-      if (e.HResult is unchecked((int)0x80070070) or unchecked((int)0x80070027)) { return true; }
+      if (e.HResult is unchecked((int)0x80070070) or unchecked((int)0x80070027) or 28 /* ENOSPC */) { return true; }
     }
     return false;
   }

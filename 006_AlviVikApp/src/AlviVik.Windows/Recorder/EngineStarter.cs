@@ -109,7 +109,7 @@ public static class EngineStarter
         backend is EngineBackend.Vulkan vulkan ? vulkan.AdapterName : "unknown";
 
     private static EngineStart Unavailable(string caveat, string reason) =>
-        new(new UnavailableEngine(caveat), null, DiarizerAvailable: false, EngineLabel.NotAvailable(reason));
+        new(new UnavailableEngine(caveat), null, Diarizing: false, EngineLabel.NotAvailable(reason));
 
     /// <summary>
     /// The production seams: the probe reads the machine, the store is the
@@ -144,7 +144,7 @@ public static class EngineStarter
         {
             await client.StartAsync().ConfigureAwait(false);
             ReadyMsg ready = await client.LoadAsync(new LoadMsg(
-                models["asr"], models["diar"], attempt.Gpu, DiarGeometry.Fast, Vad: models.GetValueOrDefault("vad"))).ConfigureAwait(false);
+                models["asr"], models["diar"], attempt.Gpu, DiarGeometry.Fast, VadPath: models.GetValueOrDefault("vad"))).ConfigureAwait(false);
 
             foreach (string problem in ready.Problems)
             {

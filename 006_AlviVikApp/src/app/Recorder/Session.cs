@@ -134,8 +134,8 @@ public sealed class Session
     readonly Lock _text = new();
     readonly List<string> _caveats = [];
     readonly MicReopenPolicy _micPolicy = new();
-    readonly Channel<(string Channel, float[] Data)> _toEngine =
-        Channel.CreateUnbounded<(string, float[])>(new() { SingleReader = true });
+    readonly System.Threading.Channels.Channel<(string Channel, float[] Data)> _toEngine =
+        System.Threading.Channels.Channel.CreateUnbounded<(string, float[])>(new() { SingleReader = true });
     readonly TaskCompletionSource<SessionResult> _completion =
         new(TaskCreationOptions.RunContinuationsAsynchronously);
     readonly TaskCompletionSource<string?> _micReady = new(TaskCreationOptions.RunContinuationsAsynchronously);
@@ -306,7 +306,7 @@ public sealed class Session
 
         lock (_text)
         {
-            _overrides = _overrides.MoveLine(block, target).Update;
+            _overrides = _overrides.MoveLine(block, target).Overrides;
             _edits++;
         }
         return true;
@@ -1158,7 +1158,7 @@ public sealed class Session
                 log("vocabulary.md is not UTF-8, no replacements this recording");
                 return [];
             }
-            return VocabularyAliases.AliasReplacements(Vocabulary.Parse(text, version: 1));
+            return VocabularyAliases.AliasReplacements(Vocabulary.Parse(text, minimumLength: 1));
         }
         catch (Exception e) when (e is IOException or UnauthorizedAccessException)
         {
