@@ -1,6 +1,6 @@
 namespace Windows.Win32;
 
-[System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
+[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
 internal static class Graphics_Direct3D11_ID3D11VideoDevice_Extensions
 {
     internal static unsafe void CreateVideoDecoder(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoDevice @this, in Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_DECODER_DESC pVideoDesc, in Windows.Win32.Graphics.Direct3D11.D3D11_VIDEO_DECODER_CONFIG pConfig, out Windows.Win32.Graphics.Direct3D11.ID3D11VideoDecoder ppDecoder)

@@ -1,6 +1,6 @@
 namespace Windows.Win32;
 
-[System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
+[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
 internal static class Graphics_Direct3D11_ID3D11VideoProcessor_Extensions
 {
     internal static unsafe void GetPrivateData(this Windows.Win32.Graphics.Direct3D11.ID3D11VideoProcessor @this, in global::System.Guid guid, ref uint pDataSize, [global::System.Runtime.InteropServices.Optional] global::System.Span<byte> pData)

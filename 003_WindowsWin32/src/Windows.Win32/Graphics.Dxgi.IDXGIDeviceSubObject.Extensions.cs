@@ -1,6 +1,6 @@
 namespace Windows.Win32;
 
-[System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
+[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.367+6f33343024.RR")]
 internal static class Graphics_Dxgi_IDXGIDeviceSubObject_Extensions
 {
     [global::System.Runtime.CompilerServices.OverloadResolutionPriority(1)]

@@ -56,7 +56,7 @@ internal struct __D3D11_RENDER_TARGET_BLEND_DESC_8
     public static implicit operator __D3D11_RENDER_TARGET_BLEND_DESC_8(ReadOnlySpan<D3D11_RENDER_TARGET_BLEND_DESC> value)
     {
         __D3D11_RENDER_TARGET_BLEND_DESC_8 @return;
-        System.Runtime.CompilerServices.Unsafe.SkipInit(out @return);
+        global::System.Runtime.CompilerServices.Unsafe.SkipInit(out @return);
         value.CopyTo(@return.AsSpan());
         int wholeArrayLength = value.Length;
         var s = @return.AsSpan();

@@ -23,7 +23,13 @@ public enum MicEvent
     Invalidated,
     Opened,
     /// <summary>No default capture endpoint.</summary>
-    NoDevice,
+    NoDevices,
+    /// <summary>The session was cut because the shared mix format changed.</summary>
+    MixFormatChanged,
+    /// <summary>The session was cut because another program took the device in exclusive mode.</summary>
+    ExclusiveEnded,
+    /// <summary>The session was cut because the user's Windows session logged off or its remote display went away.</summary>
+    DisplayChanged,
 }
 
-public enum MicActionKind { Reopen, KeepWaiting, StopAndSave }
+public enum MicActionKind { Reinitialize, KeepWaiting, Stop }

@@ -29,14 +29,14 @@ public static class OutputRoute
             // every built-in endpoint shares the machine container, so that match proves nothing
             && !string.Equals(Normalise(facts.RenderContainerId), Normalise(MachineContainerId),
                 StringComparison.OrdinalIgnoreCase))
-            return AudioOutputRoute.Headset;
+            return AudioOutputRoute.IntoHeadphones;
         if (facts.FormFactor is Headphones or Handset or Headset)
-            return AudioOutputRoute.Headset;
+            return AudioOutputRoute.IntoHeadphones;
         // Bluetooth can report an open-air form factor, but is treated as a headset
         if (string.Equals(facts.EnumeratorName, "BTHENUM", StringComparison.OrdinalIgnoreCase)
             || string.Equals(facts.EnumeratorName, "BTHHFENUM", StringComparison.OrdinalIgnoreCase))
-            return AudioOutputRoute.Headset;
-        return AudioOutputRoute.Speakers;
+            return AudioOutputRoute.IntoHeadphones;
+        return AudioOutputRoute.IntoTheRoom;
     }
 
     private static string Normalise(string id) => id?.Trim().Trim('{', '}')!;
