@@ -1,7 +1,8 @@
 // Stand-in for the Windows interop that Microsoft.Windows.CsWin32 generates from the Win32
 // metadata; the generator is not served here. Declares, in CsWin32's shape and namespaces, only
-// what the project's interop files use: UI Automation. COM interfaces list only the members those
-// files call, so their vtables are not Windows' own; nothing here runs off Windows.
+// the UI Automation types, members and values the project's interop files use. COM interfaces
+// list only the members those files call, so their vtables are not Windows' own; the code that
+// reaches them runs on Windows only.
 
 using global::System.Runtime.InteropServices;
 

@@ -3,6 +3,7 @@
 // what the project's interop files use: the fixed-length arrays that native structs embed.
 
 using global::System.Runtime.CompilerServices;
+using global::System.Runtime.InteropServices;
 
 namespace Windows.Win32
 {
@@ -13,12 +14,14 @@ namespace Windows.Win32
     }
 
     [InlineArray(32)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     internal struct __char_32
     {
         internal char _0;
     }
 
     [InlineArray(128)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     internal struct __char_128
     {
         internal char _0;
