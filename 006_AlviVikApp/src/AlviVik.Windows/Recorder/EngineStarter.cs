@@ -135,7 +135,7 @@ public static class EngineStarter
         Directory.CreateDirectory(AppPaths.Logs);
 
         EngineClient client = new(
-            Path.Combine(AppContext.BaseDirectory, "AlviVik.EngineHost.exe"),
+            Path.Combine(AppContext.BaseDirectory, OperatingSystem.IsWindows() ? "AlviVik.EngineHost.exe" : "AlviVik.EngineHost"),
             Path.Combine(AppContext.BaseDirectory, "engine", attempt.Folder),
             Path.Combine(AppPaths.Logs, "engine.log"),
             new EngineClientOptions { Log = log });
