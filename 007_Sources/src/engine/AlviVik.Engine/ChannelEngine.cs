@@ -107,7 +107,7 @@ public sealed class ChannelEngine : IDisposable
     /// Current text: committed words then the partial hypothesis after
     /// them, with the speaker turns found so far.
     /// </summary>
-    public (IReadOnlyList<Segment> Words, IReadOnlyList<SpeakerTurn> Turns) Snapshot()
+    public (IReadOnlyList<Segment> Segments, IReadOnlyList<SpeakerTurn> Turns) Snapshot()
     {
         var words = new Segment[committed.Count + tentative.Count];
         committed.CopyTo(words);
@@ -119,7 +119,7 @@ public sealed class ChannelEngine : IDisposable
     /// Final flush: runs both models to end of stream and returns the
     /// complete words/turns. Further pushes throw.
     /// </summary>
-    public (IReadOnlyList<Segment> Words, IReadOnlyList<SpeakerTurn> Turns) Finish()
+    public (IReadOnlyList<Segment> Segments, IReadOnlyList<SpeakerTurn> Turns) Finish()
     {
         using (gate.EnterScope())
         {

@@ -31,6 +31,12 @@ public static partial class ModelPath
     /// <summary>The path's 8.3 name, or null when the volume has none.</summary>
     internal static unsafe string? ShortName(string path)
     {
+        // Only Windows has 8.3 names; elsewhere the path is handed over as it is.
+        if (!OperatingSystem.IsWindows())
+        {
+            return null;
+        }
+
         var required = GetShortPathNameW(path, null, 0);
         if (required == 0)
         {

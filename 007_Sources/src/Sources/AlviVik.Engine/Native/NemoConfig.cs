@@ -57,6 +57,21 @@ internal static class NemoConfig
         Batching = new AsrBatchingConfig { Size = (nuint)sizeof(AsrBatchingConfig), Enable = 0 },
     };
 
+    /// <summary>The recognizer's config, pointing at each of <paramref name="parts"/>, which must stay put while it is used.</summary>
+    public static unsafe AsrRecognizerConfig Link(RecognizerParts* parts) => new()
+    {
+        Size = (nuint)sizeof(AsrRecognizerConfig),
+        Backend = &parts->Backend,
+        Model = &parts->Model,
+        Streaming = &parts->Streaming,
+        Decoder = &parts->Decoder,
+        Vad = &parts->Vad,
+        Endpointing = &parts->Endpointing,
+        Postproc = null,
+        Diar = null,
+        Batching = &parts->Batching,
+    };
+
     /// <summary>The options a recognition stream is opened with, with at most one speech context.</summary>
     public static unsafe void ApplyStreamOptions(ref AsrRecognitionOptions options, AsrSpeechContext* context)
     {
