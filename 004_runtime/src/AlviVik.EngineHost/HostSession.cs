@@ -9,6 +9,7 @@ using System.Text.Json;
 using System.Threading.Channels;
 using AlviVik.Core.Transcript;
 using AlviVik.Engine;
+using Channel = System.Threading.Channels.Channel;
 
 namespace AlviVik.EngineHost;
 

@@ -111,7 +111,7 @@ sealed class EngineLoader
     }
 
     static bool SizesMatch((ModelStore Store, ModelFile) m) =>
-        m.Store.StatusAsync().GetAwaiter().GetResult() == ModelStatus.Ok;
+        m.Store.StatusAsync().GetAwaiter().GetResult() == ModelStatus.Ready;
 
     static bool HashesMatch((ModelStore Store, ModelFile) m) =>
         m.Store.VerifyAsync(m.Item2).GetAwaiter().GetResult();
