@@ -73,7 +73,10 @@ public sealed class UnavailableEngine : IEngine
 
     public Task OpenAsync(string channel, bool diarize) => Task.FromException(new TranscriptionUnavailableException(Caveat));
 
-    public void Push(string channel, float[] samples) => throw new TranscriptionUnavailableException(Caveat);
+    /// <summary>Audio for no engine goes nowhere.</summary>
+    public void Push(string channel, float[] samples)
+    {
+    }
 
     public Task<FinalMsg> FinishAsync(string channel) =>
         Task.FromException<FinalMsg>(new TranscriptionUnavailableException(Caveat));
