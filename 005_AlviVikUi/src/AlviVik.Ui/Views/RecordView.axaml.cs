@@ -33,8 +33,6 @@ public partial class RecordView : UserControl
     private ScrollViewer TranscriptScroll;
     private SelectableTextBlock LiveTranscript;
 
-    public RecordView() => InitializeComponent();
-
     private void InitializeComponent()
     {
         Styles.Add(new Style(x => x.OfType<ToggleButton>().Class("screenToggle"))
@@ -102,7 +100,7 @@ public partial class RecordView : UserControl
         {
             Name = "RecordButton",
             Classes = { "bare" },
-            [!Button.CommandProperty] = new Binding("ToggleRecordingCommand"),
+            [!Button.CommandProperty] = new Binding("ToggleCommand"),
             HorizontalAlignment = HorizontalAlignment.Center,
             [!InputElement.IsEnabledProperty] = new Binding("!IsStarting"),
             [AutomationProperties.NameProperty] = "Start recording",
@@ -171,14 +169,14 @@ public partial class RecordView : UserControl
                 VerticalAlignment = VerticalAlignment.Center,
             }
         };
-        ScreenTrack.BindClass("on", new Binding("RecordScreen"), null);
+        ScreenTrack.BindClass("on", new Binding("CaptureScreen"), null);
 
         RecordScreenToggle = new ToggleButton
         {
             Name = "RecordScreenToggle",
             Classes = { "screenToggle" },
-            [!ToggleButton.IsCheckedProperty] = new Binding("RecordScreen"),
-            [!InputElement.IsEnabledProperty] = new Binding("CanRecordScreen"),
+            [!ToggleButton.IsCheckedProperty] = new Binding("CaptureScreen"),
+            [!InputElement.IsEnabledProperty] = new Binding("CanCaptureScreen"),
             [!ToolTip.TipProperty] = new Binding("RecordScreenTip"),
             [AutomationProperties.NameProperty] = "Record screen",
             [AutomationProperties.HelpTextProperty] = "Adds a video of the screen to the next recording.",
@@ -219,7 +217,7 @@ public partial class RecordView : UserControl
                                 new TextBlock
                                 {
                                     Classes = { "tertiary" },
-                                    [!TextBlock.TextProperty] = new Binding("RecordScreenDetail"),
+                                    [!TextBlock.TextProperty] = new Binding("RecordScreenSubtitle"),
                                     TextWrapping = TextWrapping.Wrap,
                                 },
                             }
@@ -313,21 +311,21 @@ public partial class RecordView : UserControl
                                         Width = 8,
                                         Height = 8,
                                         Fill = Ink<IBrush>("InkHoney"),
-                                        [!Visual.IsVisibleProperty] = new Binding("IsWarmingUp"),
+                                        [!Visual.IsVisibleProperty] = new Binding("TranscriptionPreparing"),
                                     },
                                     new Ellipse
                                     {
                                         Width = 8,
                                         Height = 8,
                                         Fill = Ink<IBrush>("InkSage"),
-                                        [!Visual.IsVisibleProperty] = new Binding("IsReady"),
+                                        [!Visual.IsVisibleProperty] = new Binding("TranscriptionReady"),
                                     },
                                     new Ellipse
                                     {
                                         Width = 8,
                                         Height = 8,
                                         Fill = Ink<IBrush>("InkDegraded"),
-                                        [!Visual.IsVisibleProperty] = new Binding("IsDegraded"),
+                                        [!Visual.IsVisibleProperty] = new Binding("TranscriptionOff"),
                                     },
                                 }
                             },
@@ -340,13 +338,13 @@ public partial class RecordView : UserControl
                                     new TextBlock
                                     {
                                         Classes = { "title" },
-                                        [!TextBlock.TextProperty] = new Binding("ReadinessTitle"),
+                                        [!TextBlock.TextProperty] = new Binding("TranscriptionHeadline"),
                                         TextWrapping = TextWrapping.Wrap,
                                     },
                                     new TextBlock
                                     {
                                         Classes = { "tertiary" },
-                                        [!TextBlock.TextProperty] = new Binding("ReadinessDetail"),
+                                        [!TextBlock.TextProperty] = new Binding("TranscriptionDetail"),
                                         TextWrapping = TextWrapping.Wrap,
                                         LineHeight = 18,
                                     },
@@ -362,7 +360,7 @@ public partial class RecordView : UserControl
                     HorizontalAlignment = HorizontalAlignment.Center,
                     TextWrapping = TextWrapping.Wrap,
                     TextAlignment = TextAlignment.Center,
-                    [!Visual.IsVisibleProperty] = new Binding("IsFreeTier"),
+                    [!Visual.IsVisibleProperty] = new Binding("ShowFreeVersion"),
                 },
             }
         };
@@ -446,7 +444,7 @@ public partial class RecordView : UserControl
 
         var recording = new Grid
         {
-            [!Visual.IsVisibleProperty] = new Binding("IsRecording"),
+            [!Visual.IsVisibleProperty] = new Binding("IsLive"),
             RowDefinitions = new RowDefinitions("Auto,Auto,*"),
             Margin = new Thickness(24, 6, 24, 12),
             Children =
@@ -467,7 +465,7 @@ public partial class RecordView : UserControl
                                 new Button
                                 {
                                     Classes = { "bare" },
-                                    [!Button.CommandProperty] = new Binding("ToggleRecordingCommand"),
+                                    [!Button.CommandProperty] = new Binding("ToggleCommand"),
                                     HorizontalAlignment = HorizontalAlignment.Center,
                                     VerticalAlignment = VerticalAlignment.Center,
                                     [!Visual.IsVisibleProperty] = new Binding("!IsSaving"),
@@ -560,15 +558,15 @@ public partial class RecordView : UserControl
                                             Classes = { "secondary" },
                                             FontSize = 13,
                                             FontWeight = FontWeight.SemiBold,
-                                            [!TextBlock.TextProperty] = new Binding("SourceLabel"),
-                                            [!Visual.IsVisibleProperty] = new Binding("SourceLabel") { Converter = StringConverters.IsNotNullOrEmpty },
+                                            [!TextBlock.TextProperty] = new Binding("SpeakersLine"),
+                                            [!Visual.IsVisibleProperty] = new Binding("SpeakersLine") { Converter = StringConverters.IsNotNullOrEmpty },
                                         },
                                         new TextBlock
                                         {
                                             Classes = { "tertiary" },
                                             FontSize = 13,
-                                            [!TextBlock.TextProperty] = new Binding("SourceDetail"),
-                                            [!Visual.IsVisibleProperty] = new Binding("HasSourceDetail"),
+                                            [!TextBlock.TextProperty] = new Binding("LimitLine"),
+                                            [!Visual.IsVisibleProperty] = new Binding("HasLimitLine"),
                                             VerticalAlignment = VerticalAlignment.Center,
                                         },
                                     }
@@ -584,10 +582,10 @@ public partial class RecordView : UserControl
                     CornerRadius = new CornerRadius(10),
                     Padding = new Thickness(12, 8),
                     Margin = new Thickness(0, 10, 0, 0),
-                    [!Visual.IsVisibleProperty] = new Binding("HasWarning"),
+                    [!Visual.IsVisibleProperty] = new Binding("HasInputLine"),
                     Child = new TextBlock
                     {
-                        [!TextBlock.TextProperty] = new Binding("Warning"),
+                        [!TextBlock.TextProperty] = new Binding("InputLine"),
                         Foreground = Ink<IBrush>("InkHoney"),
                         FontSize = 13,
                         TextWrapping = TextWrapping.Wrap,
@@ -604,8 +602,8 @@ public partial class RecordView : UserControl
                         {
                             FontSize = 15,
                             Foreground = Ink<IBrush>("InkCoral"),
-                            [!TextBlock.TextProperty] = new Binding("TranscriptNotice"),
-                            [!Visual.IsVisibleProperty] = new Binding("HasTranscriptNotice"),
+                            [!TextBlock.TextProperty] = new Binding("Placeholder"),
+                            [!Visual.IsVisibleProperty] = new Binding("ShowPlaceholder"),
                             TextWrapping = TextWrapping.Wrap,
                             VerticalAlignment = VerticalAlignment.Top,
                             Margin = new Thickness(0, 10, 0, 0),
@@ -684,8 +682,8 @@ public partial class RecordView : UserControl
                             },
                             new ItemsControl
                             {
-                                [!ItemsControl.ItemsSourceProperty] = new Binding("SavedHighlights"),
-                                [!Visual.IsVisibleProperty] = new Binding("HasSavedHighlights"),
+                                [!ItemsControl.ItemsSourceProperty] = new Binding("Caveats"),
+                                [!Visual.IsVisibleProperty] = new Binding("HasCaveats"),
                                 ItemTemplate = new FuncDataTemplate<string>((text, _) => new TextBlock
                                 {
                                     Text = text,
@@ -747,7 +745,7 @@ public partial class RecordView : UserControl
                             new TextBlock
                             {
                                 Classes = { "body", "secondary" },
-                                [!TextBlock.TextProperty] = new Binding("ErrorMessage"),
+                                [!TextBlock.TextProperty] = new Binding("FailedMessage"),
                             },
                             new Button
                             {
@@ -781,16 +779,6 @@ public partial class RecordView : UserControl
         NameScope.SetNameScope(this, names);
         names.Complete();
     }
-
-    protected override void OnLoaded(Avalonia.Interactivity.RoutedEventArgs e)
-    {
-        base.OnLoaded(e);
-        if (DataContext is RecordCueViewModel vm)
-            vm.RequestTopEdgeForTextView = SetTopEdge;
-    }
-
-    private void SetTopEdge(bool flat)
-        => TouchLog.Tap("\"SetTopEdge\" flat=" + flat);
 
     private static T? Ink<T>(string key) where T : class
         => Application.Current?.FindResource(key) as T;

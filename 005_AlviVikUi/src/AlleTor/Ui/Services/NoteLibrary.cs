@@ -44,7 +44,7 @@ public sealed class NoteLibrary {
     /// (ADR-0012), so the UI never holds a copy that can drift from it.
     /// </summary>
     public IReadOnlyList<NoteItem> Load() =>
-        LibraryNotes.List(_store, 200).Notes.Select(Item).ToList();
+        LibraryNotes.List(_store, 200).items.Select(Item).ToList();
 
     // Every path a note records is accepted only when it resolves inside the note's own
     // boundary under the root, so the timeline is never handed a file that lives anywhere on disk.
@@ -107,12 +107,12 @@ public sealed class NoteLibrary {
     /// captured first. Naming is rare, like ReadSpeakers, so this reads the disk live too.
     /// </summary>
     public System.Collections.Generic.List<IReadOnlyDictionary<int, string>> OtherSpeakers(string exceptNoteId) =>
-        _store.AllNotesWithPaths().Notes
+        _store.AllNotesWithPaths().notes
             .Where(n => n.note.Id != exceptNoteId && n.note.Speakers.Count > 0)
             // Captured date first, then the order the notes were read in.
             .Select((n, i) => (n.note, i, captured: LibraryDates.Parse(n.note.Captured.IsoFormat('T'))))
             .OrderByDescending(n => n.captured ?? System.DateTimeOffset.MinValue)
             .ThenBy(n => n.i)
-            .Select(n => n.note.Speakers)
+            .Select(n => (IReadOnlyDictionary<int, string>)n.note.Speakers)
             .ToList();
 }

@@ -135,8 +135,8 @@ namespace AlviVik.Ui.ViewModels
             OpenNote = new NoteViewModel(
                 note,
                 _services,
-                onClose: Close,
-                onChanged: () => { _ = ReloadAsync(); });
+                back: Close,
+                speakersChanged: () => { _ = ReloadAsync(); });
         }
 
         public void Close()

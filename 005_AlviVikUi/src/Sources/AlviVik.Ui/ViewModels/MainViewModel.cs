@@ -18,6 +18,7 @@ namespace AlviVik.Ui.ViewModels
             Vocabulary = new VocabularyViewModel(services);
             Settings = new SettingsViewModel(services, Updates);
             Record = new RecordViewModel(services, id => OpenNoteAsync(id), Updates);
+            Updates.RenewRequested += () => Open(Tab.Settings);
             ShowCommand = new Command(
                 p =>
                 {

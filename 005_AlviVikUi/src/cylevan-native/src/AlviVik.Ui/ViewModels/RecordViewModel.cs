@@ -107,6 +107,9 @@ public sealed class RecordViewModel : ViewModelBase
 
     public UpdatesViewModel Updates { get; }
 
+    /// <summary>The notice card's model: updates and renewal, as core's PanelNotice resolves them.</summary>
+    public NoticeViewModel Notice => Updates.Notice;
+
     public Command ToggleCommand { get; }
 
     public Command OpenNoteCommand { get; }

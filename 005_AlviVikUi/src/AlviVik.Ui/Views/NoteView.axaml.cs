@@ -1,0 +1,12 @@
+using Avalonia.Controls;
+
+namespace AlviVik.Ui.Views
+{
+    public partial class NoteView : UserControl
+    {
+        public NoteView()
+        {
+            InitializeComponent();
+        }
+    }
+}
