@@ -3,7 +3,7 @@ using AlviVik.Core.Compute;
 using AlviVik.Engine;
 using static AlviVik.App.Recorder.EngineStarter;
 
-namespace AlviVik.Tests.App;
+namespace AlviVik.Tests.Recorder;
 
 public class EngineStarterTests
 {

@@ -1,7 +1,7 @@
 using AlviVik.App.Recorder;
 using AlviVik.Audio;
 
-namespace AlviVik.Tests.App;
+namespace AlviVik.Tests.Recorder;
 
 public class RecorderRulesTests
 {

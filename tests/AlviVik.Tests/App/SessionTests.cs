@@ -6,7 +6,7 @@ using AlviVik.Core.Store;
 using AlviVik.Core.Transcript;
 using AlviVik.Engine;
 
-namespace AlviVik.Tests.App;
+namespace AlviVik.Tests.Recorder;
 
 public class SessionTests
 {
