@@ -160,9 +160,9 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
             }
             switch (verdict)
             {
-                case SilenceGate.Verdict.Stop: Stop.TrySetResult(PhraseEnd.Insert); break;
+                case SilenceGate.Verdict.Insert: Stop.TrySetResult(PhraseEnd.Insert); break;
                 case SilenceGate.Verdict.GiveUp: Stop.TrySetResult(PhraseEnd.GiveUp); break;
-                case SilenceGate.Verdict.MaxDuration: Stop.TrySetResult(PhraseEnd.Cap); break;
+                case SilenceGate.Verdict.Cap: Stop.TrySetResult(PhraseEnd.Cap); break;
             }
         }
 
@@ -376,7 +376,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
             engine.Failed += onFailed;
             try
             {
-                await engine.OpenAsync(channel: Channel, isSystemAudio: false).ConfigureAwait(false);
+                await engine.OpenAsync(channel: Channel, diarize: false).ConfigureAwait(false);
                 channelOpen = true;
             }
             catch (Exception ex) when (ex is not OutOfMemoryException)

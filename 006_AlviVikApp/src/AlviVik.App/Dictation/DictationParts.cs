@@ -12,7 +12,7 @@ internal sealed record DictationParts(
     Func<TargetFacts> Target,
     ITextInserter Inserter,
     Func<IMicSource> CreateMic,
-    Func<(EngineReadiness Readiness, IEngine Engine)> Engine,
+    Func<(EngineReadiness Readiness, IEngine? Engine)> Engine,
     Func<bool> RecordingBusy,
     Func<IReadOnlyList<VocabularyReplacement>> Aliases,
     Func<bool> Enabled);
