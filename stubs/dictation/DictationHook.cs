@@ -5,7 +5,8 @@
 // another key. Example: printf 'ctrl\nctrl\n' > "$ALVIVIK_KEYS" is a double tap of Ctrl.
 // Each event goes through the core's KeyboardTaps, DoubleTapDetector and EscapePolicy, stamped
 // with the time it was read, as the hook would; the events are raised on the reading thread.
-// Stop drops the events read until the next Start, as an unhooked hook sees none.
+// Only what is written after the start counts: a file is read from its end, as it grows. Stop
+// drops the events read until the next Start, as an unhooked hook sees none.
 using System.Diagnostics;
 using AlviVik.Core.Dictation;
 
@@ -55,6 +56,10 @@ public sealed class DictationHook
     private void Read(string path)
     {
         using FileStream stream = new(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+        if (stream.CanSeek)
+        {
+            stream.Seek(0, SeekOrigin.End);
+        }
         using StreamReader reader = new(stream);
         while (true)
         {

@@ -4,7 +4,8 @@
 // text as CF_UNICODETEXT and the rest by name. X has no sequence number, so Sequence moves
 // whenever the clipboard's offer or text differs from what this clipboard last saw. xclip serves
 // one target at a time, so Replace puts back the text when there was text, else the first
-// target. A write xclip could not make is reported as a busy clipboard.
+// target, and an empty text when there was nothing. A write xclip could not make is reported
+// as a busy clipboard.
 using System.Diagnostics;
 using AlviVik.Core.Dictation;
 
