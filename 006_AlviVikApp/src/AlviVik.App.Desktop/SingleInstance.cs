@@ -1,3 +1,4 @@
+using System.IO.Pipes;
 using System.Threading;
 
 namespace AlviVik.App.Desktop;
@@ -35,15 +36,18 @@ internal sealed class SingleInstance : IDisposable
         {
             mine = true;
         }
-        // Created either way: the winner watches it, the loser sets it.
-        var open = new EventWaitHandle(false, EventResetMode.AutoReset, OpenEventName);
+        // Created either way: the winner watches it, the loser sets it. Named events are Windows'
+        // own: elsewhere the event is the winner's alone, set by a connection to its named pipe.
+        var open = OperatingSystem.IsWindows() ? new EventWaitHandle(false, EventResetMode.AutoReset, OpenEventName) : new EventWaitHandle(false, EventResetMode.AutoReset);
         if (mine)
         {
+            if (!OperatingSystem.IsWindows()) _ = SetOnConnectAsync(open);
             return new SingleInstance(mutex, open);
         }
 
         log("AlviVik is already running: asked it to open its notch");
-        open.Set();
+        if (OperatingSystem.IsWindows()) open.Set();
+        else { using var pipe = new NamedPipeClientStream(OpenEventName); pipe.Connect(TimeSpan.FromSeconds(5)); }
         open.Dispose();
         // The mutex isn't ours; release the handle rather than leave it to a finalizer.
         mutex.Dispose();
@@ -59,6 +63,17 @@ internal sealed class SingleInstance : IDisposable
         ArgumentNullException.ThrowIfNull(onOpen);
         _listening?.Unregister(null);
         _listening = ThreadPool.RegisterWaitForSingleObject(_open, (_, _) => onOpen(), null, -1, false);
+    }
+
+    /// <summary>Off Windows, the named event's stand-in: every connection to the pipe sets the event.</summary>
+    private static async Task SetOnConnectAsync(EventWaitHandle open)
+    {
+        while (true)
+        {
+            await using var pipe = new NamedPipeServerStream(OpenEventName);
+            await pipe.WaitForConnectionAsync().ConfigureAwait(false);
+            open.Set();
+        }
     }
 
     public void Dispose()

@@ -14,10 +14,13 @@ public sealed record AppUpdateFeed(
     IReadOnlyList<AppUpdateFile> Files)
 {
     /// <summary>Where the feed lives.</summary>
-    public const string FeedUrl = "https://downloads.example/windows-update.json";
+    public static string FeedUrl => Server + "windows-update.json";
 
     /// <summary>Every file url must live under the same origin as the feed.</summary>
-    public const string FilePrefix = "https://downloads.example/updates/";
+    public static string FilePrefix => Server + "updates/";
+
+    /// <summary>The maker's server, or the one ALVIVIK_UPDATE_SERVER names in its place.</summary>
+    private static string Server => Environment.GetEnvironmentVariable("ALVIVIK_UPDATE_SERVER") ?? "https://downloads.example/";
 
     /// <summary>Null when the JSON is not a feed we can trust: malformed, an unparsable version, a
     /// missing field, or any file that is not a well-formed signed entry.</summary>

@@ -136,7 +136,7 @@ internal sealed class AppUpdater : IUpdater, IDisposable
     private async Task<AppUpdateFeed?> FetchFeedAsync()
     {
         using var request = new HttpRequestMessage(HttpMethod.Get,
-            "https://updates.example/windows-update.json");
+            AppUpdateFeed.FeedUrl);
         // A cached answer here is how two machines can install different
         // builds of the same version.
         request.Headers.CacheControl = new() { NoCache = true };
@@ -280,6 +280,7 @@ internal sealed class AppUpdater : IUpdater, IDisposable
     /// </summary>
     private void NoteVersionInApps(string version)
     {
+        if (!OperatingSystem.IsWindows()) return;   // no registry, no Settings > Apps
         try
         {
             using var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
