@@ -97,7 +97,7 @@ public static class RecordCli {
   // The SAME settings file the product reads, so the CLI records with THIS purchase's pro/free choice
   // (spec §9.3). Read directly and tolerantly: a missing, unreadable, or field-less file means free (spec §12.1).
   private static Entitlement ReadEntitlement() {
-    string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AlviVik", "settings.json");
+    string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "AlviVik", "settings.json");
     string? key = null;
     try {
       using JsonDocument document = JsonDocument.Parse(File.ReadAllBytes(path));

@@ -32,7 +32,7 @@ public sealed class SettingsFile {
 
     /// <summary>The real file, shared by the settings window, the parking refusal and status.</summary>
     public static SettingsFile Default() => new(System.IO.Path.Combine(
-        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify),
         "AlviVik", "settings.json"));
 
     /// <summary>
