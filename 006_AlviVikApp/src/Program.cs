@@ -69,7 +69,7 @@ public static class Program
         var services = new UiServices(recorder, updater as IUpdater ?? NoUpdater.Instance, new NoteLibrary(store), settings, info)
         {
             ListenForOpen = single is null ? null : single.Listen,
-            // Dictation: DictationHost.Create(...), once the dictation folder builds.
+            Dictation = AlviVik.App.Dictation.DictationHost.Create(recorder, settings, log),
         };
 
         // An activation link's key goes through the Settings page's check and save; the notch opens
