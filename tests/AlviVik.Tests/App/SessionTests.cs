@@ -82,7 +82,7 @@ public class SessionTests
             new SessionOptions { Screen = screen, Zone = TimeZoneInfo.Utc });
 
     /// <summary>A 440 Hz tone, written the way the recorder writes its own audio.</summary>
-    private static string Tone(string path, double seconds)
+    internal static string Tone(string path, double seconds)
     {
         using var wav = new PartWavWriter(path);
         float[] stereo = new float[(int)(seconds * 48000) * 2];
@@ -95,7 +95,7 @@ public class SessionTests
         return path;
     }
 
-    private sealed class Sources(Func<IMicSource> mic) : IAudioSourceFactory
+    internal sealed class Sources(Func<IMicSource> mic) : IAudioSourceFactory
     {
         public IMicSource CreateMic() => mic();
 
