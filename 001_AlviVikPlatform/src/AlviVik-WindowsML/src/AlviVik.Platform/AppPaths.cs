@@ -13,7 +13,7 @@ public static class AppPaths
         {
             var env = Environment.GetEnvironmentVariable("MN_DATA_DIR");
             if (!string.IsNullOrEmpty(env)) return env;
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify),
                                 "AlviVikData");
         }
     }
