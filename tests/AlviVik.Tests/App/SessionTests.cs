@@ -129,7 +129,7 @@ public class SessionTests
     }
 
     /// <summary>Hears "hello world" in whatever it is given.</summary>
-    private sealed class WordsEngine : IEngine
+    internal sealed class WordsEngine : IEngine, IAsyncDisposable
     {
         private static readonly Segment[] Words = [new("hello world", 0.2, 0.9)];
 
@@ -144,6 +144,8 @@ public class SessionTests
         public Task<FinalMsg> FinishAsync(string channel) => Task.FromResult(new FinalMsg(channel, Words, []));
 
         public Task CloseAsync(string channel) => Task.CompletedTask;
+
+        public ValueTask DisposeAsync() => ValueTask.CompletedTask;
     }
 
     private sealed class Copy : IAacEncoder

@@ -16,7 +16,7 @@ namespace AlviVik.Tests.Ui;
 
 public class RecordPageTests
 {
-    private static readonly HelloEngine Engine = new();
+    private static readonly SessionTests.WordsEngine Engine = new();
 
     [AvaloniaFact]
     public async Task The_record_page_records_through_the_session_recorder_started_and_stopped_from_the_tray_and_shows_saved()
@@ -89,25 +89,5 @@ public class RecordPageTests
             () => new SessionRecorder.SessionParts(new SessionTests.Sources(() => new WavPlayer(mic)), new SystemClock(),
                 new MediaFoundationAac(), new DriveSpace(), new PowerEvents(new PowerWatch())),
             settings, "2026-01-15", _ => { });
-    }
-
-    /// <summary>Hears "hello world" in whatever it is given.</summary>
-    private sealed class HelloEngine : IEngine, IAsyncDisposable
-    {
-        private static readonly Segment[] Words = [new("hello world", 0.2, 0.9)];
-
-        public event Action<UpdateMsg>? Updated;
-
-        public event Action<FaultMsg>? Failed { add { } remove { } }
-
-        public Task OpenAsync(string channel, bool diarize) => Task.CompletedTask;
-
-        public void Push(string channel, float[] samples) => Updated?.Invoke(new UpdateMsg(channel, Words, [], 0));
-
-        public Task<FinalMsg> FinishAsync(string channel) => Task.FromResult(new FinalMsg(channel, Words, []));
-
-        public Task CloseAsync(string channel) => Task.CompletedTask;
-
-        public ValueTask DisposeAsync() => ValueTask.CompletedTask;
     }
 }
