@@ -37,14 +37,7 @@ public static class PythonText
     public static string ListRepr(IEnumerable<string> items) => "[" + string.Join(", ", items.Select(Repr)) + "]";
 
     /// <summary><c>str.strip()</c>.</summary>
-    public static string Strip(string text)
-    {
-        var runes = text.EnumerateRunes().ToArray();
-        int start = 0, end = runes.Length;
-        while (start < end && IsSpace(runes[start].Value)) start++;
-        while (end > start && IsSpace(runes[end - 1].Value)) end--;
-        return SwiftText.Join(runes.AsSpan(start, end - start));
-    }
+    public static string Strip(string text) => SwiftText.Trim(text, rune => IsSpace(rune.Value));
 
     /// <summary><c>str.isspace()</c> for one code point.</summary>
     public static bool IsSpace(int codePoint) => codePoint switch

@@ -95,15 +95,12 @@ public static class SwiftText
 
     /// <summary>Swift's <c>&lt;</c> on strings: scalar order of the canonical form.</summary>
     public static int Compare(string a, string b) =>
-        Utf8Compare(a.Normalize(NormalizationForm.FormC), b.Normalize(NormalizationForm.FormC));
-
-    private static int Utf8Compare(string a, string b) =>
-        ((ReadOnlySpan<byte>)Encoding.UTF8.GetBytes(a)).SequenceCompareTo(Encoding.UTF8.GetBytes(b));
+        Store.Utf8Order.Compare(a.Normalize(NormalizationForm.FormC), b.Normalize(NormalizationForm.FormC));
 
     private static bool IsWhitespace(Rune rune) =>
         Rune.GetUnicodeCategory(rune) == UnicodeCategory.SpaceSeparator || rune.Value == 0x09;
 
-    private static string Trim(string text, Func<Rune, bool> trimmed)
+    internal static string Trim(string text, Func<Rune, bool> trimmed)
     {
         var runes = text.EnumerateRunes().ToArray();
         int start = 0, end = runes.Length;
