@@ -5,7 +5,6 @@
 // The output route is the real OutputRoute.Classify of an endpoint whose form factor
 // (PKEY_AudioEndpoint_FormFactor) is ALVIVIK_OUTPUT_FORM_FACTOR: 1 speakers (the default),
 // 3 headphones, 5 headset. No device ever changes here, so DeviceChanged is never raised.
-using System.Buffers.Binary;
 using System.Diagnostics;
 using System.Globalization;
 using AlviVik.Audio;
@@ -88,54 +87,12 @@ internal sealed class WavPlayer(string? path) : IMicSource
     /// <summary>A 16-bit PCM or 32-bit float WAV at 48 kHz, its channels averaged.</summary>
     private static float[] ReadMono48k(string file)
     {
-        byte[] bytes = File.ReadAllBytes(file);
-        if (bytes.Length < 12 || bytes.AsSpan(0, 4).SequenceEqual("RIFF"u8) is false || bytes.AsSpan(8, 4).SequenceEqual("WAVE"u8) is false)
+        (float[] mono, int rate) = WavFile.ReadMono(file);
+        if (rate != Rate)
         {
-            throw new InvalidDataException(file + " is not a WAV file");
+            throw new InvalidDataException($"{file} is {rate} Hz; the stand-in plays 48 kHz WAV files");
         }
-
-        int format = 0, channels = 0, rate = 0, bits = 0;
-        for (int at = 12; at + 8 <= bytes.Length;)
-        {
-            ReadOnlySpan<byte> id = bytes.AsSpan(at, 4);
-            int size = (int)Math.Min(BinaryPrimitives.ReadUInt32LittleEndian(bytes.AsSpan(at + 4)), (uint)(bytes.Length - at - 8));
-            ReadOnlySpan<byte> body = bytes.AsSpan(at + 8, size);
-            if (id.SequenceEqual("fmt "u8))
-            {
-                format = BinaryPrimitives.ReadUInt16LittleEndian(body);
-                channels = BinaryPrimitives.ReadUInt16LittleEndian(body[2..]);
-                rate = BinaryPrimitives.ReadInt32LittleEndian(body[4..]);
-                bits = BinaryPrimitives.ReadUInt16LittleEndian(body[14..]);
-                if (format == 0xFFFE && body.Length >= 26)
-                {
-                    format = BinaryPrimitives.ReadUInt16LittleEndian(body[24..]);
-                }
-            }
-            else if (id.SequenceEqual("data"u8))
-            {
-                if (rate != Rate || channels < 1 || !(format == 1 && bits == 16 || format == 3 && bits == 32))
-                {
-                    throw new InvalidDataException($"{file} is {rate} Hz, {bits}-bit; the stand-in plays 48 kHz 16-bit or float WAV files");
-                }
-                int frameBytes = channels * bits / 8;
-                float[] mono = new float[body.Length / frameBytes];
-                for (int i = 0; i < mono.Length; i++)
-                {
-                    float sum = 0;
-                    for (int c = 0; c < channels; c++)
-                    {
-                        ReadOnlySpan<byte> sample = body[(i * frameBytes + c * bits / 8)..];
-                        sum += bits == 16
-                            ? BinaryPrimitives.ReadInt16LittleEndian(sample) / 32768f
-                            : BinaryPrimitives.ReadSingleLittleEndian(sample);
-                    }
-                    mono[i] = sum / channels;
-                }
-                return mono;
-            }
-            at += 8 + size + (size & 1);
-        }
-        throw new InvalidDataException(file + " has no audio data");
+        return mono;
     }
 
     public void Dispose()

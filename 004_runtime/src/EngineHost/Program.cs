@@ -2,6 +2,7 @@ using System.Collections;
 using System.Globalization;
 using System.IO.Pipes;
 using System.Runtime.InteropServices;
+using AlviVik.Audio;
 using AlviVik.Core.Store;
 using AlviVik.Core.Text;
 using AlviVik.Engine;

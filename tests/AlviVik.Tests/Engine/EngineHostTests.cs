@@ -1,3 +1,4 @@
+using AlviVik.Audio;
 using AlviVik.Engine;
 using AlviVik.EngineHost;
 

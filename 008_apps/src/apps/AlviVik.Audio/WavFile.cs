@@ -1,16 +1,22 @@
 using System.Buffers.Binary;
 using System.Text;
-using AlviVik.Audio;
 
-namespace AlviVik.EngineHost;
+namespace AlviVik.Audio;
 
-/// A recorded WAV as the engine takes it: 16 kHz mono floats. Channels are averaged, and 48 kHz is brought down with
-/// the app's own resampler, the one the microphone's audio goes through.
-internal static class WavFile
+/// A WAV file's audio as mono floats: 16-bit PCM or 32-bit float, channels averaged.
+public static class WavFile
 {
     private const int Pcm = 1, Float = 3, Extensible = 0xFFFE;
 
+    /// The recording as the engine takes it: 16 kHz mono. 48 kHz is brought down with the app's own resampler, the
+    /// one the microphone's audio goes through.
     public static float[] Read16kMono(string path)
+    {
+        var (mono, rate) = ReadMono(path);
+        return To16k(mono, rate);
+    }
+
+    public static (float[] Samples, int Rate) ReadMono(string path)
     {
         var bytes = File.ReadAllBytes(path);
         if (bytes.Length < 12 || Encoding.ASCII.GetString(bytes, 0, 4) != "RIFF" || Encoding.ASCII.GetString(bytes, 8, 4) != "WAVE")
@@ -32,7 +38,7 @@ internal static class WavFile
             }
             else if (id == "data")
             {
-                return To16k(Mono(body, format, bits, channels), rate);
+                return (Mono(body, format, bits, channels), rate);
             }
             at += 8 + size + (size & 1);
         }
