@@ -33,6 +33,25 @@ public class StoreTests
     }
 
     [Fact]
+    public void A_header_edited_by_hand_with_a_clock_time_in_a_list_and_an_apostrophe_in_a_key_still_reads()
+    {
+        using var dir = new TempDir();
+        var inbox = Directory.CreateDirectory(dir["memory/inbox"]).FullName;
+        var audio = Path.Combine(inbox, "rec.m4a");
+        File.WriteAllBytes(audio, new byte[64]);
+        var result = NoteWriter.Write(dir["memory"], audio, Path.Combine(inbox, "rec.json"), "[0:01] Hello.", 1_772_616_600, 2,
+            "uuid-2", "nemo", hasSystemChannel: false, TimeZoneInfo.Utc, waveformProvider: _ => null);
+        var text = File.ReadAllText(result.NotePath!);
+        File.WriteAllText(result.NotePath!, "---\ntopics: [standup at 09:30, budget]\nclient's name: Anja\n" + text[4..]);
+
+        var read = Task.Run(() => new Store(dir["memory"]).AllNotesWithPaths());
+
+        Assert.True(read.Wait(TimeSpan.FromSeconds(10)), "reading the note hung");
+        var (_, note) = Assert.Single(read.Result.Item1);
+        Assert.Equal(["standup at 09:30", "budget"], note.Topics);
+    }
+
+    [Fact]
     public void EnsureLayout_writes_the_readme_and_a_vocabulary_that_parses()
     {
         using var dir = new TempDir();

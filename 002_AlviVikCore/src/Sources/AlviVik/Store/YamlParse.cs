@@ -348,7 +348,7 @@ public static partial class YamlParse
                         quote = null;
                     }
                 }
-                else if (c == 0x27 || c == 0x22)
+                else if (i == start && (c == 0x27 || c == 0x22))
                 {
                     quote = c;
                 }
@@ -489,6 +489,7 @@ public static partial class YamlParse
                 SkipSpaces();
                 if (col >= lines[line].Length) throw Err("unterminated flow sequence");
                 if (lines[line][col] == 0x2C) col++;
+                else if (lines[line][col] != 0x5D) throw Err("expected ',' or ']' in a flow sequence");
             }
         }
 
@@ -532,7 +533,8 @@ public static partial class YamlParse
                 throw Err("nested flow collections are not supported");
             var start = col;
             var i = start;
-            while (i < l.Length && l[i] != 0x2C && l[i] != 0x5D && l[i] != 0x7D && l[i] != 0x3A) i++;
+            while (i < l.Length && l[i] != 0x2C && l[i] != 0x5D && l[i] != 0x7D
+                   && !(l[i] == 0x3A && (i + 1 == l.Length || l[i + 1] is 0x20 or 0x2C or 0x5D or 0x7D))) i++;
             var end = i;
             while (end > start && l[end - 1] == 0x20) end--;
             var text = YamlParse.Str(l[start..end]);
