@@ -56,6 +56,6 @@ public struct RecordingWarnings
 		Transcriber = note;
 	}
 
-	/// <summary>What the panel shows: the signal warning wins over the transcript note.</summary>
-	public readonly string? Line => Signal ?? Transcriber;
+	/// <summary>What the panel shows: the transcript note wins over the signal warning.</summary>
+	public readonly string? Line => Transcriber ?? Signal;
 }
