@@ -265,6 +265,7 @@ public sealed class RecordViewModel : ViewModelBase
 
             if (_services.Recorder.Completion is not { } completion)
             {
+                SetPhase(RecorderPhase.Idle);
                 return; // didn't start; the error already shows
             }
 
