@@ -27,7 +27,10 @@ internal sealed class ClipboardInserter(AvaloniaPill pill, Action<string> log) :
                 var pending = ClipboardSwap.Put(text, clipboard);
 
                 if (DictationInput.SendPaste() == 0)
-                    log("dictation: Windows took none of the Ctrl+V keys");
+                {
+                    log("dictation: Windows took none of the Ctrl+V keys; the dictation was left on the clipboard");
+                    return InsertResult.ClipboardBusy;
+                }
 
                 await Task.Delay(RestoreAfter);
 
