@@ -350,9 +350,10 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
                 EndWith(phrase, "Microphone unavailable");
                 return;
             }
+            var hintToken = Volatile.Read(in _pillToken);
             _ = Task.Delay(_t.ReadyHint).ContinueWith(_ =>
             {
-                if (!phrase.Cancelled && !phrase.Listening)
+                if (!phrase.Cancelled && !phrase.Listening && Volatile.Read(in _pillToken) == hintToken)
                     Show(new PillState.GettingReady(), phrase.Anchor);
             }, TaskScheduler.Default);
 
