@@ -164,6 +164,12 @@ internal sealed class AppUpdater : IUpdater, IDisposable
         if (feed is null) return;
         if (!await _busy.WaitAsync(0).ConfigureAwait(false)) return;
         try { await DownloadAsync(feed).ConfigureAwait(false); }
+        catch (Exception e) when (e is HttpRequestException or IOException
+                                   or TaskCanceledException or UnauthorizedAccessException)
+        {
+            _log("update: download failed: " + e.Message);
+            Set(new UpdateState.Failed("The download failed. It will try again later."));
+        }
         finally { _busy.Release(); }
     }
 
