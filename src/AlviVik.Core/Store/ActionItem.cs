@@ -1,7 +1,7 @@
 namespace AlviVik.Core.Store;
 
 /// <summary>
-/// One checklist entry: deterministic work pulled out of the file (PRODUCT §12.3). Only
+/// One checklist entry: deterministic work pulled out of the file. Only
 /// Task is required; Due may be absent and Status defaults to "open". Preserved holds the
 /// values as they were parsed, keyed by field, so a field whose canonical form is unchanged
 /// is written back exactly as the user wrote it.

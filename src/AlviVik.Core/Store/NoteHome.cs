@@ -11,7 +11,7 @@ using static AlviVik.Core.Text.PythonText;
 
 namespace AlviVik.Core.Store
 {
-    /// Where a note's own files live (§0.7).
+    /// Where a note's own files live.
     public sealed record NoteHome(NoteHome.LayoutKind Layout, string Id, string Root)
     {
         string NotesDir => Path.Combine(Root, "notes");
@@ -32,7 +32,7 @@ namespace AlviVik.Core.Store
         public string TranscriptRelative => Layout == LayoutKind.Nested ? $"notes/{Id}/{Id}.txt" : $"raw/{Id}.txt";
         public string MediaRelative(string ext) => Layout == LayoutKind.Nested ? $"notes/{Id}/{Id}.{ext}" : $"media/{Id}.{ext}";
 
-        /// The directory a transcript job is not allowed to escape (§0.4, §6.4).
+        /// The directory a transcript job is not allowed to escape.
         public string TranscriptBoundary => Directory ?? RawDir;
 
         /// The directory a media cleanup is not allowed to escape.

@@ -7,7 +7,7 @@ namespace AlviVik.Core.Store
 {
     /// A timestamp exactly as a note header wrote it.
     ///
-    /// `Truth` (§2.3) displays the header's timestamp. Where the header carries an
+    /// `Truth` displays the header's timestamp. Where the header carries an
     /// offset, that is the truth as recorded. Where it does not, the note is in the
     /// store clock's zone — a known, settable reading — or, failing that, UTC, and
     /// either way the answer is *marked* as a guess rather than presented as truth.
@@ -22,7 +22,7 @@ namespace AlviVik.Core.Store
         public NoteTimestamp AtMidnight() =>
             new NoteTimestamp(Year, Month, Day, 0, 0, 0, 0, null, HasTime: true);
 
-        // ---- ISO-8601 parsing (ASSUMPTIONS A1). ----
+        // ---- ISO-8601 parsing. ----
 
         /// Parse a note header's ISO timestamp.
         ///
@@ -170,7 +170,7 @@ namespace AlviVik.Core.Store
             return new Instant(naive - second, Microsecond);
         }
 
-        /// The same instant, re-read in another zone (ASSUMPTIONS A7).
+        /// The same instant, re-read in another zone.
         public NoteTimestamp AsTimeZone(TimeZoneInfo zone) => Local(ToInstant(zone), zone);
 
         /// The zone's offset at a UTC instant, in whole seconds.

@@ -6,7 +6,7 @@ namespace AlviVik.App.Recorder;
 public sealed record MicAction(MicActionKind Kind, string? Message = null);
 
 /// <summary>
-/// A microphone that changes under a recording (§L4): one that was cut or switched is
+/// A microphone that changes under a recording: one that was cut or switched is
 /// reopened on the default device at once; one that is gone is waited for, because
 /// headsets come back. The recording stops only when the microphone has been gone for
 /// <see cref="GiveUpAfter"/> and system audio is not recording either.

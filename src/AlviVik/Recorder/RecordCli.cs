@@ -8,11 +8,11 @@ using AlviVik.Platform;
 using AlviVik.Screen;
 
 /// <summary>
-/// `AlviVik --record-cli`: record the CURRENT channel with NO window (spec §9.3).
+/// `AlviVik --record-cli`: record the CURRENT channel with NO window.
 /// It runs the recorder session (<see cref="Session"/>) and the launch sweep, and prints to the console.
 ///
 /// The engine is RUNNING, so this records REAL speech rather than silence; and the screen is OFF unless
-/// <c>--screen</c> is given, because the first capture makes its OWN approval request (spec §1.3).
+/// <c>--screen</c> is given, because the first capture makes its OWN approval request.
 /// </summary>
 public static class RecordCli {
   /// <summary>Usage: <c>--record-cli [--seconds N] [--screen]</c> — records until Enter or N seconds.</summary>
@@ -26,11 +26,11 @@ public static class RecordCli {
     Store store = Store.Open(null, environment, Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
     RecorderPaths paths = new(AppPaths.Recording, store.Root);
     MediaFoundationAac aac = new();
-    // Launch sweep first (spec §7.1): salvage and report what a crash left behind.
+    // Launch sweep first: salvage and report what a crash left behind.
     SweepReport sweep = LaunchSweep.Run(paths, aac);
     foreach (string id in sweep.Committed) { Console.WriteLine("Salvaged an interrupted recording into the inbox: " + id); }
     foreach (string problem in sweep.Problems) { Console.Error.WriteLine("Launch sweep: " + problem); }
-    // An absent or broken engine degrades to AUDIO ONLY (spec §4); it does not fail the recording.
+    // An absent or broken engine degrades to AUDIO ONLY; it does not fail the recording.
     EngineStart start = await EngineStarter.StartAsync(Console.Error.WriteLine).ConfigureAwait(false);
     // Disposing the engine client when the run ends stops its host.
     await using IAsyncDisposable engineClient = start.Client;
@@ -94,8 +94,8 @@ public static class RecordCli {
 
   private const string LicencePublicKey = LicenseVerifier.LicensePublicKey;
 
-  // The SAME settings file the product reads, so the CLI records with THIS purchase's pro/free choice
-  // (spec §9.3). Read directly and tolerantly: a missing, unreadable, or field-less file means free (spec §12.1).
+  // The SAME settings file the product reads, so the CLI records with THIS purchase's pro/free choice.
+  // Read directly and tolerantly: a missing, unreadable, or field-less file means free.
   private static Entitlement ReadEntitlement() {
     string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "AlviVik", "settings.json");
     string? key = null;

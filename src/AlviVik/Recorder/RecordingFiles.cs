@@ -6,18 +6,18 @@ using AlviVik.Core.Store;
 using AlviVik.Core.Text;
 
 /// <summary>
-/// Naming and the `.json` sidecar for a live recording (spec §3.4, §5.4, §6.10). Wall-clock only.
+/// Naming and the `.json` sidecar for a live recording. Wall-clock only.
 /// </summary>
 public static class RecordingFiles {
 
-  /// <summary>`YYYY-MM-DD-HHmmss` for the keyboard path, in the device's zone (spec §3.4).</summary>
+  /// <summary>`YYYY-MM-DD-HHmmss` for the keyboard path, in the device's zone.</summary>
   public static string Stem(DateTimeOffset at, TimeZoneInfo zone) {
     return TimeZoneInfo.ConvertTime(at, zone).ToString("yyyy-MM-dd-HHmmss", CultureInfo.InvariantCulture);
   }
 
   /// <summary>
   /// A collision-free stem: the bare <c>YYYY-MM-DD-HHmmss</c> when free, else <c>YYYY-MM-DD-HHmmss-2</c>,
-  /// <c>-3</c>, … (spec §3.4 naming).
+  /// <c>-3</c>, ….
   /// </summary>
   public static string FreeStem(string stem, IEnumerable<string> taken) {
     // A hidden name (a leading dot) PARTICIPATES in the collision numbering, so the number is not reused
@@ -31,7 +31,7 @@ public static class RecordingFiles {
   }
 
   /// <summary>
-  /// The sidecar: like the URL path's, minus <c>title</c> and <c>note_id</c> (spec §6.10), written with its
+  /// The sidecar: like the URL path's, minus <c>title</c> and <c>note_id</c>, written with its
   /// members sorted.
   /// </summary>
   public static byte[] SidecarJson(string id, DateTimeOffset startedAt, double durationSec, bool sawSignal,
@@ -51,7 +51,7 @@ public static class RecordingFiles {
   }
 
   /// <summary>
-  /// The waveform, computed once from the saved WAV (spec §5.4): 32 bars spanning the WHOLE file, each the
+  /// The waveform, computed once from the saved WAV: 32 bars spanning the WHOLE file, each the
   /// peak |sample| of its span as an integer 0–100. The file is read FROM DISK in bounded blocks, so a
   /// large WAV is never held in RAM. Null when there is no signal to shape: the file is unreadable, or one
   /// window or fewer of audio.
@@ -94,11 +94,11 @@ public static class RecordingFiles {
       }
       return Waveform.Encode(levels);
     } catch (Exception exception) when (exception is IOException or UnauthorizedAccessException) {
-      return null; // an unreadable WAV is an absent field, the sidecar's own convention (spec §6.10)
+      return null; // an unreadable WAV is an absent field, the sidecar's own convention
     }
   }
 
-  /// <summary>True when the failure is the disk being full (spec §9).</summary>
+  /// <summary>True when the failure is the disk being full.</summary>
   public static bool IsDiskFull(Exception exception) {
     for (Exception? e = exception; e is not null; e = e.InnerException) {
       if (e.HResult is unchecked((int)0x80070070) or unchecked((int)0x80070027) or 28 /* ENOSPC */) { return true; }

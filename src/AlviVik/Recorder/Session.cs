@@ -14,8 +14,8 @@ namespace AlviVik.App.Recorder;
 
 /// <summary>
 /// One recording from the key that starts it to the files it leaves. Everything the recorder
-/// promises is here— microphone and system audio together (§S4), six hours, five minutes
-/// free (§S1), disk guards (§L9), sleep fails safe (§L3). The caller takes one of these,
+/// promises is here— microphone and system audio together, six hours, five minutes
+/// free, disk guards, sleep fails safe. The caller takes one of these,
 /// uses it, and gets a <see cref="SessionResult"/> back.
 /// </summary>
 public sealed class Session
@@ -27,7 +27,7 @@ public sealed class Session
 
     /// <summary>
     /// What the free version says in every note it saves. It is the same in every note,
-    /// because the limit is the same wall (§S1).
+    /// because the limit is the same wall.
     /// </summary>
     public const string FreeLimitCaveat =
         "Recording stopped at the five-minute limit of the free version. The audio and "
@@ -45,37 +45,37 @@ public sealed class Session
         + "not have microphone access.";
 
     /// <summary>
-    /// The caveat the six-hour ceiling writes into a note (§S1). The two ceilings are
+    /// The caveat the six-hour ceiling writes into a note. The two ceilings are
     /// deliberately different: five minutes is the wall the free edition puts up; six hours
     /// is a guard for a recording nobody noticed was still running.
     /// </summary>
     public const string SixHourCaveat = "Recording stopped at the six-hour limit. Everything up to that point was saved.";
 
     /// <summary>
-    /// The caveat the disk floor writes into a note (§L9). The audio written so far is kept;
+    /// The caveat the disk floor writes into a note. The audio written so far is kept;
     /// the recording simply stops.
     /// </summary>
     public const string DiskNearlyFullCaveat = "Recording stopped because the disk was nearly full.";
 
     /// <summary>
-    /// The caveat an unclean sleep writes (§L3). The part file has no committed length, so
+    /// The caveat an unclean sleep writes. The part file has no committed length, so
     /// what reaches disk is exactly what was written before the machine slept— the fail-safe.
     /// </summary>
     public const string SleepCaveat = "Recording stopped when the PC went to sleep.";
 
-    /// <summary>The caveat an engine that died in the middle writes (§A2).</summary>
+    /// <summary>The caveat an engine that died in the middle writes.</summary>
     public static string TranscriptionStoppedCaveat(double atSeconds, string reason) =>
         $"Transcription stopped at {Timecode.Format(atSeconds)}: {TrimReason(reason)}. The audio is complete.";
 
     /// <summary>
-    /// Why the system capture did not happen (§S2, §S3): the note says so, the mixer stops
+    /// Why the system capture did not happen: the note says so, the mixer stops
     /// waiting, and the microphone recording continues.
     /// </summary>
     public static string SystemAudioNotCapturedCaveat(string reason) =>
         "System audio was not captured: " + TrimReason(reason) + ".";
 
     /// <summary>
-    /// System audio lost mid-recording (§S2), while the microphone recording stands.
+    /// System audio lost mid-recording, while the microphone recording stands.
     /// </summary>
     public static string SystemAudioStoppedCaveat(double atSeconds, string reason) =>
         $"System audio stopped at {Timecode.Format(atSeconds)}: {TrimReason(reason)}.";
@@ -83,18 +83,18 @@ public sealed class Session
     public const string TranscriptionStoppedNotice = "Transcription stopped. The audio is still recording.";
 
     /// <summary>
-    /// A disk that turns out to be full while a recording is forming (§L9). The audio
+    /// A disk that turns out to be full while a recording is forming. The audio
     /// written so far stays— the recorder's own rule— and the recording ends.
     /// </summary>
     public const string DiskFullAtSave = "Couldn't save: the disk is full. The recording is safe and will be saved when there is space.";
 
-    /// <summary>What the panel says when there is no microphone to hold (§S2).</summary>
+    /// <summary>What the panel says when there is no microphone to hold.</summary>
     public const string NoMicrophoneMessage = "No microphone found. Connect one, or choose an input in Settings › System › Sound.";
 
-    /// <summary>The disk the recorder needs before it starts (§L9)— one GB.</summary>
+    /// <summary>The disk the recorder needs before it starts— one GB.</summary>
     public const long StartMinimumFreeBytes = 1024L * 1024 * 1024;
 
-    /// <summary>The disk below which a recording in progress stops (§L9).</summary>
+    /// <summary>The disk below which a recording in progress stops.</summary>
     public const long RecordingMinimumFreeBytes = 200L * 1024 * 1024;
 
     const long Mebibyte = 1024L * 1024;
@@ -111,10 +111,10 @@ public sealed class Session
         SystemAudioOnSpeakersCaveat,
     };
 
-    /// <summary>The ceiling on a single recording (§S1).</summary>
+    /// <summary>The ceiling on a single recording.</summary>
     public static readonly TimeSpan SixHours = TimeSpan.FromHours(6);
 
-    /// <summary>How often the free disk space is looked at while recording (§L9).</summary>
+    /// <summary>How often the free disk space is looked at while recording.</summary>
     public static readonly TimeSpan DiskCheckInterval = TimeSpan.FromSeconds(10);
 
     /// <summary>How often the recording's maintenance runs.</summary>
@@ -147,7 +147,7 @@ public sealed class Session
     TimeSpan? _stoppedAfter;
     string? _notice;
 
-    // The audio, shared (§L1) between the methods.
+    // The audio, shared between the methods.
     IMicSource? _mic;
     IAudioSource? _loopback;
     bool _micMissing;
@@ -159,7 +159,7 @@ public sealed class Session
     TimeSpan _startedAt;
     TimeSpan _lastDiskCheck;
 
-    // The audio proper (§L1).
+    // The audio proper.
     RecordingMixer? _mixer;
     PartWavWriter? _wav;
     string? _stem;                  // yyyy-MM-dd_HHmmss, the instant of the first buffer
@@ -171,12 +171,12 @@ public sealed class Session
     bool _systemDelivered;          // system audio actually delivered a sample in this session
     bool _audioClosed;
     bool _wavFailed;                // the error is recorded once, not on every buffer
-    IScreenVideo? _screen;          // the screen the user was looking at, or nothing (§L5)
+    IScreenVideo? _screen;          // the screen the user was looking at, or nothing
     string? _screenPath;
     bool _screenOpened;
     int _edits;                     // local edits since this session opened
 
-    // The words and their pipeline (§L1).
+    // The words and their pipeline.
     readonly Resampler48To16 _micTo16 = new();
     readonly Resampler48To16 _sysTo16 = new();
     readonly List<float> _micPending = [];
@@ -200,8 +200,8 @@ public sealed class Session
         _disk = disk ?? throw new ArgumentNullException(nameof(disk));
         _power = power ?? throw new ArgumentNullException(nameof(power));
         _options = options ?? new();
-        // The free edition's wall, five minutes. Nothing else can set the limit (§S1)— no
-        // construction path takes one, so there is no trial, no counter, no flag (§L17, §L18).
+        // The free edition's wall, five minutes. Nothing else can set the limit— no
+        // construction path takes one, so there is no trial, no counter, no flag.
         _limit = entitlement.Unlimited ? null : 300d;
     }
 
@@ -213,7 +213,7 @@ public sealed class Session
 
     /// <summary>
     /// What the recorder said on the way down, while <see cref="Phase"/> is already
-    /// <see cref="SessionPhase.Saving"/> (§L9)— so the panel prefers it to
+    /// <see cref="SessionPhase.Saving"/>— so the panel prefers it to
     /// <see cref="SessionPhase.Statement"/>. Nothing once the outcome is known.
     /// </summary>
     public string? Notice
@@ -221,11 +221,11 @@ public sealed class Session
         get { lock (_gate) return _notice; }
     }
 
-    /// <summary>How much audio has been written (§S1)— the count that stops at six hours.</summary>
+    /// <summary>How much audio has been written— the count that stops at six hours.</summary>
     public double ElapsedSeconds =>
         Interlocked.Read(ref _framesWritten) / SampleRate;
 
-    /// <summary>Nothing is connected for the microphone (§S2) while recording.</summary>
+    /// <summary>Nothing is connected for the microphone while recording.</summary>
     public bool MicMissing
     {
         get { lock (_gate) return _micMissing; }
@@ -233,20 +233,20 @@ public sealed class Session
 
     long _framesWritten;
 
-    /// <summary>The panel's words (§L2)— computed by <c>AlviVik.Core</c>, not transcribed here.</summary>
+    /// <summary>The panel's words— computed by <c>AlviVik.Core</c>, not transcribed here.</summary>
     public string PanelText
     {
         get { lock (_text) return Current().PanelText; }
     }
 
     /// <summary>
-    /// The words the panel shows, one run per speaker (§L8).
+    /// The words the panel shows, one run per speaker.
     /// </summary>
     public IReadOnlyList<LivePanelRun> PanelRuns =>
         LivePanel().Runs;
 
     /// <summary>
-    /// The words the panel shows, computed together with the names read from them (§L8)— what
+    /// The words the panel shows, computed together with the names read from them— what
     /// <c>LivePanel.Show</c> actually takes, one run to a speaker.
     /// </summary>
     public (
@@ -274,9 +274,9 @@ public sealed class Session
     }
 
     /// <summary>
-    /// Renames a voice, now, in the words this session is still writing (§L8)— exactly what
+    /// Renames a voice, now, in the words this session is still writing— exactly what
     /// the finished note holds, since the speaker names are resolved once on stop. A blank
-    /// name reads as a lapse, the rule <c>LivePanel.Type</c> follows (§L2). False once the
+    /// name reads as a lapse, the rule <c>LivePanel.Type</c> follows. False once the
     /// session has been asked to stop.
     /// </summary>
     public bool NameSpeaker(string slot, string name)
@@ -293,9 +293,9 @@ public sealed class Session
     }
 
     /// <summary>
-    /// Puts one line with the other voice (§L8). The panel marks the open line with the last
+    /// Puts one line with the other voice. The panel marks the open line with the last
     /// segment's id, so the id the block is shown under is the name of the exact segment the
-    /// note's own correction is written into (<c>LiveSpeakerOverrides</c>) (§L9). False once
+    /// note's own correction is written into (<c>LiveSpeakerOverrides</c>). False once
     /// the session has been asked to stop.
     /// </summary>
     public bool MoveLine(LiveBlock block, LiveSpeakerOverrides.Target target)
@@ -319,8 +319,8 @@ public sealed class Session
     public Task<SessionResult> Completion => _completion.Task;
 
     /// <summary>
-    /// Opens what a recording needs and begins it (§S2, §L1, §L3, §L9). With too little disk
-    /// it refuses with a statement to show instead, the microphone never opened (§L10, §L11, §L13).
+    /// Opens what a recording needs and begins it. With too little disk
+    /// it refuses with a statement to show instead, the microphone never opened.
     /// </summary>
     public async Task StartAsync()
     {
@@ -334,7 +334,7 @@ public sealed class Session
         _aliases = ReadAliases(Path.Combine(_paths.StoreRoot, "vocabulary.md"), _options.Log);
 
         // Otherwise the mixer's scratch file fails first and the note says "disk is full"
-        // about a disk that was never full (§L10, §L11).
+        // about a disk that was never full.
         Directory.CreateDirectory(_paths.Recording);
         var freeBytes = _disk.FreeBytes(_paths.Recording);
         if (freeBytes < StartMinimumFreeBytes)
@@ -355,7 +355,7 @@ public sealed class Session
         lock (_audio)
             _mixer = new RecordingMixer(captureSystem, SampleRate, 960, 0.5);
 
-        // The engine first, so the words the user watches are transcribed words (§L1)
+        // The engine first, so the words the user watches are transcribed words
         await OpenEngineAsync(captureSystem).ConfigureAwait(false);
         _pump = Task.Run(PumpAsync);
 
@@ -379,7 +379,7 @@ public sealed class Session
         Wire(mic);
         mic.Start();
 
-        // Wait for a microphone that works, or a verdict on the one that does not (§S2).
+        // Wait for a microphone that works, or a verdict on the one that does not.
         var refused = await Task.WhenAny(_micReady.Task, Task.Delay(_options.MicStartTimeout))
             .ConfigureAwait(false) == _micReady.Task
             ? await _micReady.Task.ConfigureAwait(false)
@@ -393,7 +393,7 @@ public sealed class Session
         _power.Suspending += OnSuspending;
         _power.Resumed += OnResumed;
 
-        // Only a recording that actually started keeps the machine awake (§L3).
+        // Only a recording that actually started keeps the machine awake.
         _power.KeepAwake(true);
 
         lock (_gate)
@@ -417,7 +417,7 @@ public sealed class Session
     }
 
     /// <summary>
-    /// Ends the recording, or says it ended (§S1). Asking twice says once, and a session that
+    /// Ends the recording, or says it ended. Asking twice says once, and a session that
     /// already stopped reports that instead of saying it again.
     /// </summary>
     public Task<SessionResult> StopAsync()
@@ -429,7 +429,7 @@ public sealed class Session
     }
 
     /// <summary>
-    /// Stops for a reason that belongs to no one who pressed anything (§S1, §L9), so the note
+    /// Stops for a reason that belongs to no one who pressed anything, so the note
     /// says why. A stop already under way keeps its caveat.
     /// </summary>
     void StopFor(string caveat)
@@ -442,12 +442,12 @@ public sealed class Session
 
     Task<SessionResult> BeginStopLocked(string? reason)
     {
-        // Asking twice says once (§S1).
+        // Asking twice says once.
         if (_stopping is not null)
             return _stopping;
 
         // A recording that has not opened yet has nothing to wind down— the stop is remembered
-        // and honoured the moment it gets there (§L1).
+        // and honoured the moment it gets there.
         if (_phase is SessionPhase.Requesting)
         {
             _stopWhenStarted = true;
@@ -468,7 +468,7 @@ public sealed class Session
         return _stopping;
     }
 
-    // --- the engine (§A2, §L1) ---------------------------------------------------------
+    // --- the engine ---------------------------------------------------------
 
     async Task OpenEngineAsync(bool captureSystem)
     {
@@ -498,9 +498,9 @@ public sealed class Session
         }
         catch (Exception e)
         {
-            // A child that died (§A2) is not the microphone failing to start, and a recording
+            // A child that died is not the microphone failing to start, and a recording
             // that said "refused" about it would be a refusal nobody ever asked for. What the
-            // child said earlier wins (§A1)— the note and the panel carry the same words.
+            // child said earlier wins— the note and the panel carry the same words.
             EngineStopped(EngineReason(e));
         }
     }
@@ -508,7 +508,7 @@ public sealed class Session
     static string EngineReason(Exception e) =>
         e is EngineFaultException fault ? fault.Fault.Message : e.Message;
 
-    // --- audio arriving (§L1) ---------------------------------------------------------
+    // --- audio arriving ---------------------------------------------------------
 
     void Wire(IMicSource mic)
     {
@@ -543,7 +543,7 @@ public sealed class Session
                     catch (Exception e) when (e is IOException or UnauthorizedAccessException)
                     {
                         // A disk that is full (or a file that will not open) is not an exception
-                        // a key press is entitled to (§L9).
+                        // a key press is entitled to.
                         refused = RecordingFiles.IsDiskFull(e) ? DiskNearlyFullCaveat : e.Message;
                     }
                 }
@@ -578,7 +578,7 @@ public sealed class Session
         IEnumerable<string> taken = Directory.EnumerateFileSystemEntries(_paths.Recording)
             .Select(Path.GetFileName)
             .OfType<string>();
-        // Recordings waiting in the inbox take names too (§L7)
+        // Recordings waiting in the inbox take names too
         if (Directory.Exists(_paths.Inbox))
             taken = taken.Concat(Directory.EnumerateFileSystemEntries(_paths.Inbox)
                 .Select(Path.GetFileName)
@@ -613,7 +613,7 @@ public sealed class Session
         }
         catch (Exception e)
         {
-            // The screen is the bonus (§L5): if it will not open, the recording is still
+            // The screen is the bonus: if it will not open, the recording is still
             // the microphone and the system audio, as it always was.
             _options.Log($"Screen recording could not start: {e}");
             _screen = null;
@@ -630,13 +630,13 @@ public sealed class Session
         lock (_audio)
         {
             // The recording may have stopped in the meantime, or a later one begun whose video
-            // this is not— the warning is for a video that is still there to be kept (§L5).
+            // this is not— the warning is for a video that is still there to be kept.
             if (!ReferenceEquals(_screen, video))
                 return;
             _screen = null;
             path = _screenPath;
         }
-        // Once only, in the note only (§L5)—
+        // Once only, in the note only—
         _options.Log($"Screen recording failed to start: {reason}");
         AddCaveat("The screen recording could not be started.");
         DisposeQuietly(video);
@@ -654,7 +654,7 @@ public sealed class Session
         }
         catch (TimeoutException)
         {
-            // everyone else has moved on— the recording, the note, the engine finishing (§L5)
+            // everyone else has moved on— the recording, the note, the engine finishing
             failure = "the file did not finish writing in time";
         }
         catch (Exception e)
@@ -691,7 +691,7 @@ public sealed class Session
                 catch (IOException e)
                 {
                     _wavFailed = true;
-                    // The panel and the note say the truth (§L9)
+                    // The panel and the note say the truth
                     var caveat = RecordingFiles.IsDiskFull(e)
                         ? DiskNearlyFullCaveat
                         : $"The audio file could not be written: {e.Message}";
@@ -735,7 +735,7 @@ public sealed class Session
     }
 
     /// <summary>
-    /// The limits the audio itself reaches (§S1, §L9): free edition's five minutes, the
+    /// The limits the audio itself reaches: free edition's five minutes, the
     /// six-hour ceiling. Checked where audio arrives, stopping on a pooled thread so the
     /// audio callback never waits on its own teardown.
     /// </summary>
@@ -777,7 +777,7 @@ public sealed class Session
             _systemAlive = false;
             _caveats.Add(caveat);
         }
-        // The exception text describes the machine, never the words (§L12)
+        // The exception text describes the machine, never the words
         _options.Log($"System audio failed: {e}");
     }
 
@@ -806,7 +806,7 @@ public sealed class Session
             if (!ReferenceEquals(from, _mic))
                 return;
             // Before the mic has opened, this is a refusal, and Start() is still waiting to hear
-            // it (§S2). After, it is a recording that lost its microphone mid-way
+            // it. After, it is a recording that lost its microphone mid-way
             beforeGate = _phase is not SessionPhase.Requesting || _micReady.Task.IsCompleted;
             if (beforeGate)
                 _micMissing = true;
@@ -831,7 +831,7 @@ public sealed class Session
         }
     }
 
-    /// <summary>Reopens the microphone onto the default device (§L4)— the old one is always gone.</summary>
+    /// <summary>Reopens the microphone onto the default device— the old one is always gone.</summary>
     void ReopenMic(IMicSource? old)
     {
         IMicSource fresh;
@@ -848,7 +848,7 @@ public sealed class Session
         fresh.Start();
     }
 
-    // --- the recording's maintenance (§L1, §L3, §L9) -----------------------------------
+    // --- the recording's maintenance -----------------------------------
 
     // The ticker's threads are pooled, so a tick that throws has nobody to throw it at— it
     // would unwind the host and every session with it.
@@ -870,9 +870,9 @@ public sealed class Session
         bool checkDisk, micMissing;
         IMicSource? mic;
         // Stop() can run between this reading the phase and tearing the timer down entirely
-        // (§L1). A pooled timer tick does not wait on the call that disposed it. Every read is
+        //. A pooled timer tick does not wait on the call that disposed it. Every read is
         // under the gate together, so a caller reads the phase Saving with _stopping already set,
-        // or else reads Recording with the timer still ticking (§A3, §L1).
+        // or else reads Recording with the timer still ticking.
         lock (_gate)
         {
             if (_stopping is not null || _phase is not SessionPhase.Recording)
@@ -891,7 +891,7 @@ public sealed class Session
             StopFor(SixHourCaveat);
             return;
         }
-        // Every ten seconds, not every second (§L9)— a volume's free space changes far
+        // Every ten seconds, not every second— a volume's free space changes far
         // slower than a second.
         if (checkDisk && _disk.FreeBytes(_paths.Recording) < RecordingMinimumFreeBytes)
         {
@@ -911,7 +911,7 @@ public sealed class Session
     }
 
     /// <summary>
-    /// Sleep (§L3). The header promises nothing past what is on the file, so flushing it now
+    /// Sleep. The header promises nothing past what is on the file, so flushing it now
     /// keeps that promise if the process dies while suspended— and stopping, once the machine
     /// is back, is the fail-safe of having nothing to recover.
     /// </summary>
@@ -927,7 +927,7 @@ public sealed class Session
             }
             catch (IOException)
             {
-                // The next write reports the same failure properly (§L3).
+                // The next write reports the same failure properly.
             }
         }
     }
@@ -937,7 +937,7 @@ public sealed class Session
         ThreadPool.QueueUserWorkItem(_ => StopFor(SleepCaveat));
     }
 
-    // --- words back from the engine (§L1) ----------------------------------------------
+    // --- words back from the engine ----------------------------------------------
 
     void OnUpdated(EngineMsg update)
     {
@@ -993,7 +993,7 @@ public sealed class Session
         }
     }
 
-    // --- stopping (§L1) -----------------------------------------------------------------
+    // --- stopping -----------------------------------------------------------------
 
     async Task<SessionResult> SaveAsync()
     {
@@ -1003,7 +1003,7 @@ public sealed class Session
         {
             _ticker?.Dispose();
             _ticker = null;
-            _notice = null;               // the recorder's words give way to its own (§L1)
+            _notice = null;               // the recorder's words give way to its own
             mic = _mic;
             loopback = _loopback;
             _mic = null;
@@ -1052,7 +1052,7 @@ public sealed class Session
             if (_mixer is not null && _wav is not null)
             {
                 // The tails the resamplers were holding come out before the book is closed
-                // (§L1)
+                //
                 Write(_mixer.Flush());
                 Queue(
                     MicChannel, _micPending, _micTo16.Flush(),
@@ -1077,7 +1077,7 @@ public sealed class Session
                 AddCaveat($"The audio file did not finish cleanly: {wavError}.");
         }
 
-        // The screen, in step with the voice (§L5)— and if it fails, the recording still
+        // The screen, in step with the voice— and if it fails, the recording still
         // stands, described in the note only, never in the audio or the transcript
         IScreenVideo? screen;
         string? screenPath;
@@ -1091,8 +1091,8 @@ public sealed class Session
             ? Task.FromResult<string?>(null)
             : FinishScreenAsync(screen, screenPath!);
 
-        // The engine's tail (§A2), bounded— a machine that will not answer is not the
-        // audio's problem (§L1).
+        // The engine's tail, bounded— a machine that will not answer is not the
+        // audio's problem.
         _toEngine.Writer.TryComplete();
         await _pump.ConfigureAwait(false);
         var seconds = frames / SampleRate;
@@ -1113,7 +1113,7 @@ public sealed class Session
                 return;
             channels = [.. _channels];
         }
-        // AFTER the pump drains (§L1): a FINISH overtaking the tail of the audio would cut
+        // AFTER the pump drains: a FINISH overtaking the tail of the audio would cut
         // the last seconds off the transcript itself.
         foreach (var channel in channels)
         {
@@ -1142,8 +1142,8 @@ public sealed class Session
     }
 
     /// <summary>
-    /// The replacements vocabulary.md's «Alias» cells declare (§L18), read once, when the
-    /// recording starts, and not at all if the file is unreadable (§L11).
+    /// The replacements vocabulary.md's «Alias» cells declare, read once, when the
+    /// recording starts, and not at all if the file is unreadable.
     /// </summary>
     internal static IReadOnlyList<VocabularyReplacement> ReadAliases(
         string path, Action<string> log)
@@ -1162,7 +1162,7 @@ public sealed class Session
         }
         catch (Exception e) when (e is IOException or UnauthorizedAccessException)
         {
-            // It cannot stop the recording (§L18)
+            // It cannot stop the recording
             log($"vocabulary.md unreadable, no replacements this recording: {e.Message}");
             return [];
         }
@@ -1171,7 +1171,7 @@ public sealed class Session
     LiveTranscript Current() => Aliased(_transcript with { Overrides = _overrides });
 
     /// <summary>
-    /// The same words with the aliases written over them, in the panel and the note alike (§L18).
+    /// The same words with the aliases written over them, in the panel and the note alike.
     /// </summary>
     LiveTranscript Aliased(LiveTranscript transcript)
     {
@@ -1213,7 +1213,7 @@ public sealed class Session
 
         var path = _paths.PartWav(stem);
 
-        // A microphone that delivered nothing at all is a microphone that did not help (§L1).
+        // A microphone that delivered nothing at all is a microphone that did not help.
         if (silentMic)
         {
             TryDelete(path);
@@ -1222,7 +1222,7 @@ public sealed class Session
             return Result(new SessionPhase.Failed(DigitalSilenceCaveat), "", seconds);
         }
 
-        // A quarter of a second or less (§L1)— too short to be worth a note.
+        // A quarter of a second or less— too short to be worth a note.
         if (seconds <= ShortestRecording)
         {
             TryDelete(path);
@@ -1237,7 +1237,7 @@ public sealed class Session
             text = (text.Length > 0 ? text + "\n\n" : "") + string.Join(" ", summaries);
 
         var model = transcript.IsEmpty ? "" : "nemotron-3.5-asr-streaming-0.6b@1120ms+ggml";
-        var waveform = RecordingFiles.WaveformOf(path);     // §M4: shaped before the file goes
+        var waveform = RecordingFiles.WaveformOf(path);     // shaped before the file goes
 
         var at = _paths.Encoding(stem);
         var partInbox = Path.Combine(_paths.Inbox, "." + stem + ".part.m4a");
@@ -1300,7 +1300,7 @@ public sealed class Session
     }
 
     /// <summary>
-    /// A session that got as far as opening things before being refused (§S2) lets them go
+    /// A session that got as far as opening things before being refused lets them go
     /// quietly, and remembers the reason now, not later.
     /// </summary>
     async Task AbandonAsync(string message)
@@ -1328,7 +1328,7 @@ public sealed class Session
             _audioClosed = true;
             _wav?.Dispose();
             stem = _stem;
-            // The screen video opens with the audio, so it can be open here too (§L5)
+            // The screen video opens with the audio, so it can be open here too
             video = _screen;
             videoPath = _screenPath;
             _screen = null;
@@ -1349,7 +1349,7 @@ public sealed class Session
             }
             catch (Exception)
             {
-                // A channel that will not close does not outrank answering what was asked (§L1).
+                // A channel that will not close does not outrank answering what was asked.
             }
         }
         _engine.Updated -= OnUpdated;
@@ -1401,14 +1401,14 @@ public sealed class Session
         }
         catch (Exception e) when (e is IOException or UnauthorizedAccessException)
         {
-            // A leftover file is not worth an error (§L1)
+            // A leftover file is not worth an error
         }
     }
 
     static string TrimReason(string reason) =>
         reason.TrimEnd().TrimEnd('.').TrimEnd();
 
-    /// <summary>The room telling you why it will not start (§L9)— what the panel's notice is.</summary>
+    /// <summary>The room telling you why it will not start— what the panel's notice is.</summary>
     public static string NotEnoughDiskMessage(long freeBytes, string volume) =>
         string.Create(
             System.Globalization.CultureInfo.InvariantCulture,

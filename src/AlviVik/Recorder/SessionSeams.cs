@@ -5,7 +5,7 @@ namespace AlviVik.App.Recorder;
 
 /// <summary>
 /// The audio devices a session opens. A fresh microphone each time it is asked, because a
-/// reopened microphone is a new device (§L4).
+/// reopened microphone is a new device.
 /// </summary>
 public interface IAudioSourceFactory
 {
@@ -14,11 +14,11 @@ public interface IAudioSourceFactory
     /// <summary>System audio, leaving out what <paramref name="processId"/> itself plays.</summary>
     IAudioSource CreateLoopback(int processId);
 
-    /// <summary>Where playback goes now: system audio is captured only into headphones (§S3).</summary>
+    /// <summary>Where playback goes now: system audio is captured only into headphones.</summary>
     AudioOutputRoute ReadOutputRoute();
 }
 
-/// <summary>A microphone: audio, and the device changes the recorder reopens or waits on (§L4).</summary>
+/// <summary>A microphone: audio, and the device changes the recorder reopens or waits on.</summary>
 public interface IMicSource : IAudioSource
 {
     event Action<MicEvent> DeviceChanged;
@@ -37,7 +37,7 @@ public interface IClock
     IDisposable Every(TimeSpan interval, Action action);
 }
 
-/// <summary>Free space where the recording is written (§L9).</summary>
+/// <summary>Free space where the recording is written.</summary>
 public interface IDiskSpace
 {
     long FreeBytes(string path);
@@ -46,7 +46,7 @@ public interface IDiskSpace
     string VolumeName(string path);
 }
 
-/// <summary>The machine going to sleep and coming back (§L3).</summary>
+/// <summary>The machine going to sleep and coming back.</summary>
 public interface IPowerEvents
 {
     event Action Suspending;
@@ -63,7 +63,7 @@ public interface IAacEncoder
     void Encode(string wav, string m4a);
 }
 
-/// <summary>Screen recording, where the machine has it (§L5).</summary>
+/// <summary>Screen recording, where the machine has it.</summary>
 public interface IScreenCapture
 {
     bool IsSupported { get; }
@@ -72,7 +72,7 @@ public interface IScreenCapture
     IScreenVideo Create(string path, double originHostSeconds);
 }
 
-/// <summary>One screen recording, fed the recording's own mixed audio so both stay in step (§L5).</summary>
+/// <summary>One screen recording, fed the recording's own mixed audio so both stay in step.</summary>
 public interface IScreenVideo : IDisposable
 {
     /// <summary>The video stopped by itself, with the reason.</summary>
