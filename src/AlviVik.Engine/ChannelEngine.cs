@@ -19,7 +19,7 @@ public sealed class ChannelEngine : IDisposable
     /// </summary>
     public const float DefaultBoost = 2.5f;
 
-    private const int Slots = 8;
+    private const int Slots = SpeakerSegmenter.Slots;
 
     public string Channel { get; }
 

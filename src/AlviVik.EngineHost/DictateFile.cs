@@ -8,7 +8,7 @@ using System.Text.Json;
 namespace AlviVik.EngineHost;
 
 /// Runs the recorded-dictation contract offline over one finished file. DictationRun is the algorithm and this
-/// drives it. The transcriber is the real ChannelEngine over the NativeSpeechEngine this process already owns.
+/// drives it. The transcriber is the real ChannelEngine over the INativeSpeech this process already owns.
 internal static class DictateFile
 {
     /// Samples per level reading in the report's trace.
@@ -26,7 +26,7 @@ internal static class DictateFile
 
         // The signal level over the same file, for the report - not an input to anything above.
         for (int i = 0; i < pcm16k.Length; i += Batch)
-            levels.Add(new Level(i / 16000d,
+            levels.Add(new Level(i / (double)ChannelEngine.SampleRate,
                                  DictationRun.Rms(pcm16k.AsSpan(i, Math.Min(Batch, pcm16k.Length - i)))));
 
         var shown = outcome.Verdict is SilenceGate.Verdict.Insert or SilenceGate.Verdict.Cap
@@ -39,7 +39,7 @@ internal static class DictateFile
                                                     i < heard ? transcriber.Arrived[i] : outcome.At,
                                                     AtFinish: i >= heard)).ToList();
         return new Result(outcome.Text, words, levels, VerdictName(outcome.Verdict), outcome.At,
-                          VoiceActivity: vad is not null, AudioSeconds: pcm16k.Length / 16000d);
+                          VoiceActivity: vad is not null, AudioSeconds: pcm16k.Length / (double)ChannelEngine.SampleRate);
     }
 
     public static string VerdictName(SilenceGate.Verdict v) => v switch
@@ -54,11 +54,11 @@ internal static class DictateFile
     /// actually happens.
     private sealed class ChannelTranscriber : IDictationTranscriber
     {
-        private readonly ChannelEngine _e;
+        private readonly ChannelEngine _channel;
         private IReadOnlyList<Segment> _segments = Array.Empty<Segment>();
         private long _fed;                  // feed position after what we've handed in, output or not
 
-        public ChannelTranscriber(ChannelEngine engine) { _e = engine; Arrived = new List<double>(); Final = Array.Empty<Segment>(); }
+        public ChannelTranscriber(ChannelEngine engine) { _channel = engine; Arrived = new List<double>(); Final = Array.Empty<Segment>(); }
 
         /// One entry per segment the engine holds, taken the first time it holds that many: the feed position, in
         /// seconds, after the push that produced it.
@@ -69,11 +69,11 @@ internal static class DictateFile
 
         public void Ingest(ReadOnlySpan<float> samples16k)
         {
-            _e.Push(samples16k);
-            _e.Pump();
+            _channel.Push(samples16k);
+            _channel.Pump();
             _fed += samples16k.Length;
-            _segments = _e.Snapshot().Segments;
-            while (Arrived.Count < _segments.Count) Arrived.Add(_fed / 16000d);
+            _segments = _channel.Snapshot().Segments;
+            while (Arrived.Count < _segments.Count) Arrived.Add(_fed / (double)ChannelEngine.SampleRate);
         }
 
         public string RunningText => DictationText.Join(_segments);
@@ -81,7 +81,7 @@ internal static class DictateFile
 
         public string Finish()
         {
-            Final = _e.Finish().Segments;
+            Final = _channel.Finish().Segments;
             return DictationText.Choose(DictationText.Join(Final), RunningText);
         }
     }

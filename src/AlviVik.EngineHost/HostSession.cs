@@ -209,7 +209,7 @@ internal sealed class HostSession
             // Shutdown raced the load: do not keep a model nobody will close.
             if (this.ended)
             {
-                (result.Native as IDisposable)?.Dispose();
+                result.Native?.Dispose();
                 return;
             }
             this.native = result.Native;
@@ -257,7 +257,7 @@ internal sealed class HostSession
             {
                 var diarize = msg.Diarize && msg.Channel != "dict";
                 engine = new(msg.Channel, new WatchedNative(this.native, watch), diarize,
-                    vocab, 2.5f, this.log, voice is null ? null : voice.Feed);
+                    vocab, ChannelEngine.DefaultBoost, this.log, voice is null ? null : voice.Feed);
             }
             catch (Exception ex)
             {
@@ -398,7 +398,7 @@ internal sealed class HostSession
         {
             lock (this.gate)
             {
-                (this.native as IDisposable)?.Dispose();
+                this.native?.Dispose();
                 this.native = null;
             }
             this.log("engine released");
@@ -596,10 +596,8 @@ internal sealed class HostChannel
             this.processed = this.engine.FedSec;
             if (this.voice is not null)
             {
-                var decided = this.voice.Summary.DecidedUntil;
-                var speech = this.voice.Summary.LastSpeech;
-                this.voiceDecided = decided;
-                this.lastSpeech = speech;
+                this.voiceDecided = this.voice.Summary.DecidedUntil;
+                this.lastSpeech = this.voice.Summary.LastSpeech;
             }
             this.version++;
         }

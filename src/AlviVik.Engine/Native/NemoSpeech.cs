@@ -211,7 +211,7 @@ public sealed partial class NemoSpeech : INativeSpeech
             ObjectDisposedException.ThrowIf(this.handle == 0, this);
             fixed (float* pcm = &pcm16k.GetPinnableReference())
             {
-                Check(NemoNative.AsrStreamPush(this.handle, pcm, (nuint)pcm16k.Length, 16_000));
+                Check(NemoNative.AsrStreamPush(this.handle, pcm, (nuint)pcm16k.Length, ChannelEngine.SampleRate));
             }
         }
 
@@ -300,7 +300,7 @@ public sealed partial class NemoSpeech : INativeSpeech
         {
             fixed (float* pcm = &pcm16k.GetPinnableReference())
             {
-                Check(NemoNative.DiarStreamPush(this.Live, pcm, (nuint)pcm16k.Length, 16_000));
+                Check(NemoNative.DiarStreamPush(this.Live, pcm, (nuint)pcm16k.Length, ChannelEngine.SampleRate));
             }
         }
 

@@ -10,9 +10,9 @@ public sealed class Resampler48To16
     private const int Lead = 72, Behind = 71;
     private const double KaiserBeta = 8.0;
 
-    private float[] _buffer = new float[71];
-    private int _count = 71; // leading zeros are the input before the first sample
-    private long _base = -71; // absolute index of _buffer[0]
+    private float[] _buffer = new float[Behind];
+    private int _count = Behind; // leading zeros are the input before the first sample
+    private long _base = -Behind; // absolute index of _buffer[0]
     private long _next;      // next output index to emit
     private long _inputs;    // input samples seen, for Flush
     private bool _flushed;
@@ -65,9 +65,9 @@ public sealed class Resampler48To16
         var list = new List<float>();
         // output p reads x[3p − Behind … 3p + Lead]; it is emitted once that whole
         // window is buffered.
-        while (_next <= lastOutput && 3 * _next + Lead <= lastAbsolute)
+        while (_next <= lastOutput && Factor * _next + Lead <= lastAbsolute)
         {
-            int start = (int)(3 * _next - Behind - _base);
+            int start = (int)(Factor * _next - Behind - _base);
             double acc = 0;
             // Convolution: the kernel runs reversed across the window
             for (int j = 0; j < Taps; j++)
@@ -76,7 +76,7 @@ public sealed class Resampler48To16
             _next++;
         }
         // Drop consumed input, keeping the data behind everything still pending.
-        int drop = (int)(3 * _next - Behind - _base);
+        int drop = (int)(Factor * _next - Behind - _base);
         if (drop > 0)
         {
             Array.Copy(_buffer, drop, _buffer, 0, _count - drop);

@@ -211,7 +211,7 @@ internal sealed class MovieWriter : IDisposable
     private static void SetVideoCommon(IMFMediaType type, VideoSize size)
     {
         SetUInt64(type, PInvoke.MF_MT_FRAME_SIZE, Pack((uint)size.Width, (uint)size.Height));
-        SetUInt64(type, PInvoke.MF_MT_FRAME_RATE, Pack(30, 1));
+        SetUInt64(type, PInvoke.MF_MT_FRAME_RATE, Pack(ScreenVideo.FramesPerSecond, 1));
         SetUInt64(type, PInvoke.MF_MT_PIXEL_ASPECT_RATIO, Pack(1, 1));
         SetUInt32(type, PInvoke.MF_MT_INTERLACE_MODE, InterlaceProgressive);
         SetUInt32(type, PInvoke.MF_MT_YUV_MATRIX, TransferMatrixBt709);
