@@ -99,7 +99,7 @@ public sealed class LiveDictationGate
     }
 
     /// <summary>How much audio has been pushed, in seconds at 16 kHz.</summary>
-    public double PushedSeconds => _pushed / 16000d;
+    public double PushedSeconds => _pushed / (double)SileroModel.SampleRate;
 
     public string RunningText { get; private set; } = "";
     public int WordsHeard { get; private set; }

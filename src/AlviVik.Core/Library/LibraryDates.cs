@@ -43,7 +43,7 @@ public static partial class LibraryDates
             double fraction = m.Groups[7].Success
                 ? double.Parse("0" + m.Groups[7].Value, CultureInfo.InvariantCulture)
                 : 0;
-            return date.AddTicks((long)Math.Round(fraction * 10_000_000));
+            return date.AddTicks((long)Math.Round(fraction * TimeSpan.TicksPerSecond));
         }
         catch (ArgumentOutOfRangeException)
         {

@@ -1,11 +1,11 @@
 namespace AlviVik.Core.Panel;
 
 /// <summary>
-/// A spring described the way SwiftUi describes one: a <see cref="Duration"/>
+/// A spring described the way SwiftUI describes one: a <see cref="Duration"/>
 /// (the period of the undamped motion, in seconds) and a <see cref="Bounce"/>
 /// (how much of the critical damping is removed, in <c>-1..1</c>). Positive
 /// bounce <b>overshoots</b> the target, which is the whole point of the entering
-/// beat and exactly what sets it apart from <see cref="AnimationCurve.EaseOut"/>.
+/// beat and exactly what sets it apart from <see cref="UnitCurve.EaseOut"/>.
 /// </summary>
 public readonly record struct Spring(double Duration, double Bounce)
 {
@@ -28,7 +28,7 @@ public readonly record struct Spring(double Duration, double Bounce)
 		var w0 = Omega;
 		var zeta = Zeta;
 		// Solve for the displacement from the target and let the caller add the
-		// target back, so SwiftUi's sign convention is one place and not four.
+		// target back, so SwiftUI's sign convention is one place and not four.
 		var x = -target;
 		var v = initialVelocity;
 

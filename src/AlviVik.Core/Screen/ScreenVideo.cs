@@ -52,10 +52,9 @@ public static class ScreenVideo
     public static VideoSize Plan(int width, int height)
     {
         double scale = Math.Min(1.0, (double)MaxWidth / Math.Max(1, width));
-        var video = new VideoSize(
+        return new VideoSize(
             (int)Math.Round(width * scale, MidpointRounding.AwayFromZero) & ~1,
             (int)Math.Round(height * scale, MidpointRounding.AwayFromZero) & ~1);
-        return video;
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ namespace AlviVik.Core.Screen;
 public sealed class ScreenVideoTimeline(double originHostSeconds)
 {
     /// <summary>Thirty frames a second, in 100 ns ticks.</summary>
-    public const long FrameInterval = 1_000_000_000L / 3000;
+    public const long FrameInterval = ScreenVideo.HundredNsPerSecond / ScreenVideo.FramesPerSecond;
 
     /// <summary>How far early a frame may land before it is the one that tick was promised for.</summary>
     public const long Allowance = FrameInterval / 8;
@@ -41,7 +41,7 @@ public sealed class ScreenVideoTimeline(double originHostSeconds)
     public long? Admit(double hostSeconds)
     {
         if (double.IsNaN(hostSeconds) || double.IsInfinity(hostSeconds)) return null;
-        var raw = (long)Math.Round((hostSeconds - OriginHostSeconds) * 1e7, MidpointRounding.AwayFromZero);
+        var raw = (long)Math.Round((hostSeconds - OriginHostSeconds) * ScreenVideo.HundredNsPerSecond, MidpointRounding.AwayFromZero);
         if (Last is not { } last)
         {
             Last = 0;

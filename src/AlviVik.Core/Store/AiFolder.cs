@@ -256,7 +256,7 @@ public sealed class AiFolder(Store store)
             ("path", w.GetProperty("path").GetString()),
             ("stamp", Stamp(w, "stamp")))).ToList()),
         ("blocked", m.GetProperty("blocked").EnumerateArray()
-            .Select(b => (string?)b.GetString()).ToList()));
+            .Select(b => b.GetString()).ToList()));
 
     /// <summary>Kind probes that never follow a link: a planted link must not
     /// stand in for a real directory or file.</summary>

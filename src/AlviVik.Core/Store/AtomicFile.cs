@@ -44,8 +44,7 @@ public static class AtomicFile
 
     public static void Write(string path, byte[] data)
     {
-        var target = System.IO.Path.GetFullPath(path);
-        var directory = System.IO.Path.GetDirectoryName(target)!;
+        var directory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path))!;
         var temporary = System.IO.Path.Combine(directory, $".{System.IO.Path.GetFileName(path)}.tmp-{Guid.NewGuid():N}");
         try
         {

@@ -3,7 +3,7 @@ namespace AlviVik.Core.Store;
 using System.Linq;
 
 /// <summary>
-/// What <see cref="NoteStore"/>.to_trash actually removed, and what it deliberately left
+/// What <see cref="Store.Delete"/> actually removed, and what it deliberately left
 /// alone — the difference between those two lists is the whole point of the record: the
 /// shared inbox audio stays put, an AI working file outside ai/ is refused rather than
 /// swept up, and a note inside ai/ has its working folder travel with it.

@@ -126,11 +126,11 @@ public static class Inbox
         double current = now ?? DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
 
         // Names in UTF-8 byte order, the same on every platform.
-        var paths = Directory.EnumerateFileSystemEntries(store.InboxDir)
+        var names = Directory.EnumerateFileSystemEntries(store.InboxDir)
             .Select(p => Path.GetFileName(p)!).ToList();
-        paths.Sort(Utf8Order.Compare);
+        names.Sort(Utf8Order.Compare);
 
-        foreach (string name in paths)
+        foreach (string name in names)
         {
             if (SwiftText.HasPrefix(name, "."))
             {
@@ -442,7 +442,7 @@ public static class Inbox
         corrected.DurationSec = recovered.Seconds ?? recording.DurationSec;
         corrected.Waveform = null;
         string? landed = existing.Media;
-        string? landedRelative = landed is null ? null : AppendingRelative(store.Root, landed);
+        string? landedPath = landed is null ? null : AppendingRelative(store.Root, landed);
         try
         {
             store.WriteNote(corrected, mediaSource: recording.Audio);
@@ -468,7 +468,7 @@ public static class Inbox
 
         // The audio the note pointed at before goes only when it is silent,
         // or unreadable in a format the decoder claims to open.
-        if (landedRelative is { } replaced && !PathRules.Equal(Path.GetFullPath(replaced), Path.GetFullPath(stored)) && superseded.Exists)
+        if (landedPath is { } replaced && !PathRules.Equal(Path.GetFullPath(replaced), Path.GetFullPath(stored)) && superseded.Exists)
         {
             bool dead = superseded.Content == AudioContent.Silent
                 || (superseded.Content == AudioContent.Unreadable && probeSupports(replaced));

@@ -229,7 +229,7 @@ public sealed class Note
                 state.preserved["channels"] = new PreservedValue(chv.ReemitNode, Canon(channels));
             }
         }
-        var aiItems = new List<ActionItem>();
+        var actionItems = new List<ActionItem>();
         if (state.meta["action_items"] is { } av && av is not YamlValue.Null)
         {
             if (av is not YamlValue.Sequence aseq)
@@ -308,7 +308,7 @@ public sealed class Note
                 {
                     throw NoteException.BadType("action_items", "entry has no task");
                 }
-                aiItems.Add(new ActionItem(task, due, status) { Preserved = preserved });
+                actionItems.Add(new ActionItem(task, due, status) { Preserved = preserved });
             }
         }
         string transcript = OptionalScalar("transcript", ref state);
@@ -329,8 +329,7 @@ public sealed class Note
                 sok = true;
                 foreach (YamlPairValue p in sm.Pairs)
                 {
-                    int? number = SpeakerNames.ParseNumber(p.Key);
-                    if (number is not int n || n <= 0 || p.Value is not YamlValue.Str vs)
+                    if (SpeakerNames.ParseNumber(p.Key) is not int n || n <= 0 || p.Value is not YamlValue.Str vs)
                     {
                         sok = false;
                         break;
@@ -363,14 +362,14 @@ public sealed class Note
             Video = video,
             Waveform = waveform,
             Channels = channels,
-            Distilled = (state.meta["distilled"] as YamlValue)?.IsTruthy ?? false,
+            Distilled = state.meta["distilled"]?.IsTruthy ?? false,
             Summary = summary,
             Projects = projects,
             People = people,
             Topics = topics,
             Vocabulary = vocabulary,
             Speakers = speakers,
-            ActionItems = aiItems,
+            ActionItems = actionItems,
             Body = body,
             Preserved = state.preserved,
         };

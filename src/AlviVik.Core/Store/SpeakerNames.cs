@@ -31,8 +31,7 @@ public static class SpeakerNames
         int body = 0;
         if (line.StartsWith('['))
         {
-            int? end = StampEnd(line);
-            if (end is { } closing && closing + 1 < line.Length && line[closing + 1] == ' ')
+            if (StampEnd(line) is { } closing && closing + 1 < line.Length && line[closing + 1] == ' ')
             {
                 body = closing + 2;
             }
@@ -41,18 +40,18 @@ public static class SpeakerNames
         {
             return line;
         }
-        int digits = body + "[speaker ".Length;
-        int cursor = digits;
+        int digitsStart = body + "[speaker ".Length;
+        int cursor = digitsStart;
         while (cursor < line.Length && line[cursor] is >= '0' and <= '9')
         {
             cursor++;
         }
-        if (cursor == digits || cursor >= line.Length || line[cursor] != ']')
+        if (cursor == digitsStart || cursor >= line.Length || line[cursor] != ']')
         {
             return line;
         }
         if (!int.TryParse(
-                line.AsSpan(digits, cursor - digits),
+                line.AsSpan(digitsStart, cursor - digitsStart),
                 NumberStyles.None,
                 CultureInfo.InvariantCulture,
                 out int number))

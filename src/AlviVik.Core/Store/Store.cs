@@ -108,7 +108,7 @@ public sealed partial class Store
                     if (string.IsNullOrEmpty(rel))
                         continue;
                     var otherPath2 = PathWithin(rel, Root);
-                    // Path equality, not string equality: Deletion.Delete
+                    // Path equality, not string equality: Delete
                     // operates on resolved paths and the file system is
                     // case-insensitive on default-formatted APFS, so string-
                     // distinct paths (e.g. `notes/X.md` vs `notes/x.md`)

@@ -32,12 +32,12 @@ public sealed record StrandedRecording(string HiddenName, string Stem, string Fi
             string partSuffix = ".part." + ext;
             if (!name.HasSuffix(partSuffix)) continue;
             string[] characters = name.Characters();
-            string[] stem = [.. characters.Skip(1).Take(Math.Max(0, characters.Length - 1 - partSuffix.Characters().Length))];
-            if (stem.Length == 0 || stem.Any(c => c.SameCharacter("."))) return null;
-            string text = string.Concat(stem);
-            string? startedAt = StartedAtFromStem(text);
+            string[] stemCharacters = [.. characters.Skip(1).Take(Math.Max(0, characters.Length - 1 - partSuffix.Characters().Length))];
+            if (stemCharacters.Length == 0 || stemCharacters.Any(c => c.SameCharacter("."))) return null;
+            string stem = string.Concat(stemCharacters);
+            string? startedAt = StartedAtFromStem(stem);
             if (startedAt is null) return null;
-            return new StrandedRecording(name, text, ext, startedAt);
+            return new StrandedRecording(name, stem, ext, startedAt);
         }
         return null;
     }

@@ -4,7 +4,7 @@ using AlviVik.Core.Text;
 
 /// <summary>
 /// Ordering by UTF-8 bytes — what the archive's hierarchy and retrieval order mean wherever
-/// the two apps meet (the library-contract's "Ordering rule": Python's sort(key=str.encode())
+/// the two apps meet (Python's sort(key=str.encode())
 /// is lexicographic over bytes, shorter prefix first).
 /// </summary>
 public static class Utf8Order

@@ -344,9 +344,7 @@ public static class VocabularyEdit
         if (Problem(null, word) is not null) return markdown;
         var w = Flatten(word);
         var lines = Split(markdown);
-        var items = Items(lines);
-        var inReplacements = items.Any(i => Same(i.Text, w));
-        return inReplacements ? markdown : Insert("- " + w, lines);
+        return Items(lines).Any(i => Same(i.Text, w)) ? markdown : Insert("- " + w, lines);
     }
 
     /// <summary>

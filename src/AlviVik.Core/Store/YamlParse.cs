@@ -106,14 +106,14 @@ public static partial class YamlParse
         if (s.StartsWith('-')) { negative = true; s = s[1..]; }
         else if (s.StartsWith('+')) s = s[1..];
 
-        int baseAt;
+        int radix;
         string digits;
         if (s == "0")
         {
             return "0";
         }
-        if (s.StartsWith("0b", StringComparison.Ordinal)) { baseAt = 2; digits = s[2..]; }
-        else if (s.StartsWith("0x", StringComparison.Ordinal)) { baseAt = 16; digits = s[2..]; }
+        if (s.StartsWith("0b", StringComparison.Ordinal)) { radix = 2; digits = s[2..]; }
+        else if (s.StartsWith("0x", StringComparison.Ordinal)) { radix = 16; digits = s[2..]; }
         else if (s.Contains(':', StringComparison.Ordinal))
         {
             var value = BigInteger.Zero;
@@ -126,8 +126,8 @@ public static partial class YamlParse
             }
             return (negative ? "-" : "") + value.ToString(CultureInfo.InvariantCulture);
         }
-        else if (s.StartsWith('0')) { baseAt = 8; digits = s[1..]; }
-        else { baseAt = 10; digits = s; }
+        else if (s.StartsWith('0')) { radix = 8; digits = s[1..]; }
+        else { radix = 10; digits = s; }
 
         if (digits.Length == 0) return null;
         var value2 = BigInteger.Zero;
@@ -139,8 +139,8 @@ public static partial class YamlParse
                   : c is >= 'a' and <= 'f' ? c - 'a' + 10
                   : c is >= 'A' and <= 'F' ? c - 'A' + 10
                   : 99;
-            if (d >= baseAt) return null;
-            value2 = value2 * baseAt + d;
+            if (d >= radix) return null;
+            value2 = value2 * radix + d;
         }
         if (value2.IsZero) return "0";
         return (negative ? "-" : "") + value2.ToString(CultureInfo.InvariantCulture);
@@ -153,8 +153,7 @@ public static partial class YamlParse
     private static double? ConstructFloat(string raw)
     {
         if (!YamlResolver.ResolvesToNonString(raw)) return null;
-        var s = raw.Replace("_", "", StringComparison.Ordinal);
-        var lowered = s.ToLowerInvariant();
+        var lowered = raw.Replace("_", "", StringComparison.Ordinal).ToLowerInvariant();
         var sign = 1.0;
         if (lowered.StartsWith('-')) { sign = -1; lowered = lowered[1..]; }
         else if (lowered.StartsWith('+')) lowered = lowered[1..];

@@ -73,8 +73,8 @@ public sealed class SwiftUrl
         string authority = end < 0 ? rest[2..] : rest[2..end];
         string tail = end < 0 ? "" : rest[end..];
         string hostPort = authority[(authority.LastIndexOf('@') + 1)..];
-        int port = hostPort.StartsWith('[') ? hostPort.IndexOf("]:", StringComparison.Ordinal) + 1 : hostPort.LastIndexOf(':');
-        string host = port > 0 ? hostPort[..port] : hostPort;
+        int portColon = hostPort.StartsWith('[') ? hostPort.IndexOf("]:", StringComparison.Ordinal) + 1 : hostPort.LastIndexOf(':');
+        string host = portColon > 0 ? hostPort[..portColon] : hostPort;
         return new SwiftUrl(scheme, PercentDecode(host), tail);
     }
 

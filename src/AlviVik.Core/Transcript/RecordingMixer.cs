@@ -137,7 +137,7 @@ public sealed class RecordingMixer
 
     private MixedFrame Take(int end)
     {
-        var lanes = new float[2][];
+        var mono = new float[2][];
         for (var lane = 0; lane < 2; lane++)
         {
             // A lane short of the frame contributes what it has, padded with
@@ -149,17 +149,17 @@ public sealed class RecordingMixer
             this.lanes[lane].CopyTo(0, frame, 0, take);
             this.lanes[lane].RemoveRange(0, take);
             if (cursors[lane] < end) cursors[lane] = end;
-            lanes[lane] = frame;
+            mono[lane] = frame;
         }
 
         var stereo = new float[FrameLength * 2];
         for (var i = 0; i < FrameLength; i++)
         {
-            stereo[i * 2] = lanes[0][i];
-            stereo[i * 2 + 1] = lanes[1][i];
+            stereo[i * 2] = mono[0][i];
+            stereo[i * 2 + 1] = mono[1][i];
         }
 
-        var result = new MixedFrame(emitted, stereo, lanes[0], lanes[1]);
+        var result = new MixedFrame(emitted, stereo, mono[0], mono[1]);
         emitted = end;
         return result;
     }

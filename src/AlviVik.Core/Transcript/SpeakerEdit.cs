@@ -49,11 +49,11 @@ public static class SpeakerEdit
             return null;
         var table = speakers.ToDictionary(e => e.Key, e => e.Value);
 
-        int to_;
+        int toNumber;
         switch (to)
         {
             case SpeakerTarget.Existing present:
-                to_ = present.Number;
+                toNumber = present.Number;
                 break;
             case SpeakerTarget.New minting:
                 // One past every voice the note has either said or
@@ -63,19 +63,19 @@ public static class SpeakerEdit
                 if (taken.Count == 0) return null;
                 var next = taken.Max();
                 if (next == int.MaxValue) return null;
-                to_ = next + 1;
+                toNumber = next + 1;
                 // A name that does not survive normalization leaves the
                 // new voice unnamed.
-                if (SpeakerNames.Normalized(new Dictionary<int, string> { [to_] = minting.Name })
-                        .TryGetValue(to_, out var typed))
-                    table[to_] = typed;
+                if (SpeakerNames.Normalized(new Dictionary<int, string> { [toNumber] = minting.Name })
+                        .TryGetValue(toNumber, out var typed))
+                    table[toNumber] = typed;
                 break;
             default:
                 return null;
         }
-        if (to_ == from) return (transcript, speakers);
+        if (toNumber == from) return (transcript, speakers);
 
-        if (ReplacingToken(lines[start], from, to_) is not { } rewritten)
+        if (ReplacingToken(lines[start], from, toNumber) is not { } rewritten)
             return null;
         lines[start] = rewritten;
         var joined = string.Join("\n", lines);
@@ -123,7 +123,7 @@ public static class SpeakerEdit
         var tag = string.Create(CultureInfo.InvariantCulture, $"[speaker {from}]");
         if (!line.AsSpan(i).StartsWith(tag, StringComparison.Ordinal)) return null;
 
-        var to_ = string.Create(CultureInfo.InvariantCulture, $"[speaker {to}]");
-        return line[..i] + to_ + line[(i + tag.Length)..];
+        var newTag = string.Create(CultureInfo.InvariantCulture, $"[speaker {to}]");
+        return line[..i] + newTag + line[(i + tag.Length)..];
     }
 }

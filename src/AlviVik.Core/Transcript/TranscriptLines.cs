@@ -124,14 +124,14 @@ public static class TranscriptLines
     /// <summary>Names by speaker number, for lines whose live slot has a name.</summary>
     public static Dictionary<int, string> Names(IEnumerable<TranscriptLine> lines, IReadOnlyDictionary<string, string> slotNames)
     {
-        var numbers = new Dictionary<int, string>();
-        if (slotNames.Count == 0) return numbers;
+        var names = new Dictionary<int, string>();
+        if (slotNames.Count == 0) return names;
         foreach (var (slot, number) in lines.Where(l => l.Slot is not null && l.SpeakerNumber is not null)
             .Select(l => (l.Slot, l.SpeakerNumber!.Value)))
         {
-            if (slotNames.TryGetValue(slot!, out var name)) numbers[number] = name;
+            if (slotNames.TryGetValue(slot!, out var name)) names[number] = name;
         }
-        return numbers;
+        return names;
     }
 
     /// <summary>Rebuilds <see cref="TranscriptLine"/> views (no live slots) from a saved
