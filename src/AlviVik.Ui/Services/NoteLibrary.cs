@@ -40,8 +40,8 @@ public sealed class NoteLibrary {
     private Store _store;
 
     /// <summary>
-    /// The notes, newest first, up to 200, read afresh each call. Disk is the source of truth
-    /// (ADR-0012), so the UI never holds a copy that can drift from it.
+    /// The notes, newest first, up to 200, read afresh each call. Disk is the source of truth,
+    /// so the UI never holds a copy that can drift from it.
     /// </summary>
     public IReadOnlyList<NoteItem> Load() =>
         LibraryNotes.List(_store, 200).items.Select(Item).ToList();
@@ -97,7 +97,7 @@ public sealed class NoteLibrary {
 
     /// <summary>
     /// The speaker names the note already carries. Read live and never cached: naming is rare,
-    /// and a copy would be the second place the truth could drift from (ADR-0012).
+    /// and a copy would be the second place the truth could drift from.
     /// </summary>
     public IReadOnlyDictionary<int, string> ReadSpeakers(string noteId) =>
         _store.NoteById(noteId)?.Speakers ?? new SortedDictionary<int, string>();

@@ -21,7 +21,7 @@ public sealed class SettingsFile {
     /// <summary>The key the updates switch is kept under.</summary>
     public const string CheckForUpdatesName = "checkForUpdates";
 
-    /// <summary>The key the dictation switch is kept under (ADR-0059).</summary>
+    /// <summary>The key the dictation switch is kept under.</summary>
     public const string DictationEnabledName = "dictationEnabled";
 
     /// <summary>The file's path.</summary>
@@ -79,7 +79,7 @@ public sealed class SettingsFile {
     public void WriteCheckForUpdates(bool on) => Update(root => root[CheckForUpdatesName] = on);
 
     /// <summary>
-    /// The global dictation switch (ADR-0059), on unless the owner turned it off.
+    /// The global dictation switch, on unless the owner turned it off.
     /// Like the updates switch it is absent until changed, so an install that never touched it
     /// reads on.
     /// </summary>

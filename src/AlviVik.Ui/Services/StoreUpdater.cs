@@ -1,10 +1,10 @@
 // App Store builds are updated only by Apple, and that is the App Store's rule rather
-// than ours (see ADR-0035 and ADR-0057): the sandbox cannot swap its own bundle.
+// than ours: the sandbox cannot swap its own bundle.
 //
 // For section 9.3.2 an app may not download or install executable code nor run an
 // installer. An update reaches the device through the App Store or TestFlight and nowhere else,
 // so there is nothing for the settings list to do and no way for JavaScript or WebAssembly to
-// arrive. The display group offers no reinstall option (ADR-0057).
+// arrive. The display group offers no reinstall option.
 namespace AlviVik.Ui.Services;
 
 using System.Threading.Tasks;

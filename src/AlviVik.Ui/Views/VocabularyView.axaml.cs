@@ -75,11 +75,10 @@ public partial class VocabularyView : UserControl
     {
         Dispatcher.UIThread.Post(() =>
         {
-            var count = _model?.Rows.IndexOf(row) ?? -1;
-            if (count < 0) return;
+            var index = _model?.Rows.IndexOf(row) ?? -1;
+            if (index < 0) return;
             if (RowsScroll.Content is not ItemsControl items) return;
-            var container = items.ContainerFromIndex(count);
-            container?.BringIntoView();
+            items.ContainerFromIndex(index)?.BringIntoView();
         }, DispatcherPriority.Background);
     }
 }

@@ -22,7 +22,7 @@ namespace AlviVik.App.Desktop;
 /// failed snapshot and a completed, failed outcome instead of an exception.
 /// </remarks>
 public sealed class SessionRecorder(
-    Func<Task<(IEngine Engine, IAsyncDisposable Client, bool Diarizing, string ServerPath)>> startEngine,
+    Func<Task<(IEngine Engine, IAsyncDisposable Client, bool Diarizing, string Label)>> startEngine,
     Func<RecorderPaths> paths, Func<SessionRecorder.SessionParts> parts,
     SettingsFile settings, string buildDate, Action<string> log, Action? prepare = null) : IRecorder, IAsyncDisposable
 {
@@ -112,11 +112,11 @@ public sealed class SessionRecorder(
         TranscriptionStatus status;
         try
         {
-            var (engine, client, diarizing, serverPath) = await _startEngine().ConfigureAwait(false);
+            var (engine, client, diarizing, label) = await _startEngine().ConfigureAwait(false);
             lock (_lock) { _engine = engine; _client = client; _diarizing = diarizing; }
             status = engine is UnavailableEngine unavailable
                 ? new TranscriptionOff(unavailable.Caveat)
-                : new TranscriptionReady(serverPath, diarizing);
+                : new TranscriptionReady(label, diarizing);
         }
         catch (Exception ex)
         {

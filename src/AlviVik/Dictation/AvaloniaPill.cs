@@ -19,8 +19,7 @@ internal sealed class AvaloniaPill : IDictationPill
     {
         get
         {
-            var handle = Window().TryGetPlatformHandle();
-            return handle?.Handle ?? 0;
+            return Window().TryGetPlatformHandle()?.Handle ?? 0;
         }
     }
 
@@ -49,8 +48,7 @@ internal sealed class AvaloniaPill : IDictationPill
             BeforeFirstShow = w =>
             {
                 // Make the window non-activating before it is first shown.
-                var handle = w.TryGetPlatformHandle();
-                DictationInput.MakeNonActivating(handle?.Handle ?? 0);
+                DictationInput.MakeNonActivating(w.TryGetPlatformHandle()?.Handle ?? 0);
             },
         };
         return _window;

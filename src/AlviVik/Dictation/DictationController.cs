@@ -185,7 +185,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
     }
 
     private readonly DictationParts _parts;
-    private readonly DictationTimings _t;
+    private readonly DictationTimings _timings;
     private readonly Action<string> _log;
     private readonly System.Threading.Lock _gate = new();
     private Phrase? _phrase;
@@ -196,7 +196,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
     {
         _parts = parts ?? throw new ArgumentNullException(nameof(parts));
         _log = log ?? (_ => { });
-        _t = timings ?? new DictationTimings();
+        _timings = timings ?? new DictationTimings();
         _parts.Keys.DoubleTapped += DoubleTapped;
         _parts.Keys.Escaped += () => Cancel("Esc");
     }
@@ -332,7 +332,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
     private void Flash(string text, Anchor anchor)
     {
         Show(new PillState.Message(text), anchor);
-        HideAfter(_t.Flash);
+        HideAfter(_timings.Flash);
     }
 
     // ── one phrase ──────────────────────────────────────────────────────────
@@ -351,7 +351,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
                 return;
             }
             var hintToken = Volatile.Read(in _pillToken);
-            _ = Task.Delay(_t.ReadyHint).ContinueWith(_ =>
+            _ = Task.Delay(_timings.ReadyHint).ContinueWith(_ =>
             {
                 if (!phrase.Cancelled && !phrase.Listening && Volatile.Read(in _pillToken) == hintToken)
                     Show(new PillState.GettingReady(), phrase.Anchor);
@@ -439,7 +439,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
             {
                 case InsertResult.Empty: Flash("Didn't catch that", phrase.Anchor); break;
                 case InsertResult.ClipboardBusy: Flash("Couldn't paste: the clipboard is busy", phrase.Anchor); break;
-                default: HideAfter(_t.AfterInsert); break;
+                default: HideAfter(_timings.AfterInsert); break;
             }
             _log($"dictation: {Name(end)} at {phrase.ProcessedSeconds:0.0} s");
         }
@@ -492,9 +492,9 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
                 return engine;
             if (readiness == EngineReadiness.Off)
                 return null;
-            if (Stopwatch.GetElapsedTime(started) > _t.EngineWait)
+            if (Stopwatch.GetElapsedTime(started) > _timings.EngineWait)
                 return null;
-            await Task.WhenAny(Task.Delay(_t.Tick), phrase.Stop.Task).ConfigureAwait(false);
+            await Task.WhenAny(Task.Delay(_timings.Tick), phrase.Stop.Task).ConfigureAwait(false);
         }
         return null;
     }
@@ -504,7 +504,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
         var listening = Stopwatch.GetTimestamp();
         while (true)
         {
-            var first = await Task.WhenAny(Task.Delay(_t.Tick), phrase.Stop.Task).ConfigureAwait(false);
+            var first = await Task.WhenAny(Task.Delay(_timings.Tick), phrase.Stop.Task).ConfigureAwait(false);
             if (first == phrase.Stop.Task)
                 return phrase.Stop.Task.Result;
 
@@ -513,7 +513,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
                 Cancel("a recording started");
                 return PhraseEnd.Cancelled;
             }
-            if (phrase.MicSilent(_t.FirstAudioWithin, _t.SilentMicAfter))
+            if (phrase.MicSilent(_timings.FirstAudioWithin, _timings.SilentMicAfter))
             {
                 // A microphone that begins silent is use-it-or-lose-it: once a single word has
                 // arrived, what we have is what is inserted.
@@ -523,7 +523,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
                 Flash("Microphone unavailable", phrase.Anchor);
                 return PhraseEnd.Cancelled;
             }
-            if (Stopwatch.GetElapsedTime(listening) > _t.WallCap)
+            if (Stopwatch.GetElapsedTime(listening) > _timings.WallCap)
                 return phrase.WordsHeard > 0 ? PhraseEnd.Cap : PhraseEnd.GiveUp;
 
             if (!phrase.Cancelled)
@@ -539,7 +539,7 @@ internal sealed class DictationController : IDictation, IAsyncDisposable
     {
         try
         {
-            var result = await engine.FinishAsync(Channel).WaitAsync(_t.FlushDeadline).ConfigureAwait(false);
+            var result = await engine.FinishAsync(Channel).WaitAsync(_timings.FlushDeadline).ConfigureAwait(false);
             return DictationText.Choose(DictationText.Join(result.Segments), running);
         }
         catch (Exception ex) when (ex is TimeoutException or EngineFaultException or InvalidOperationException)

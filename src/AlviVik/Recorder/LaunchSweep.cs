@@ -97,7 +97,7 @@ public static class LaunchSweep
 
             // The duration from the data size: a 44-byte header, 4 bytes a
             // frame, 48 kHz.
-            long frames = (new FileInfo(hidden).Length - 44L) / 4L;
+            long frames = (new FileInfo(hidden).Length - PartWavWriter.HeaderBytes) / PartWavWriter.BlockAlign;
             aac.Encode(hidden, encoding);
 
             new AlviVik.Core.Store.Store(paths.StoreRoot).EnsureLayout();
@@ -107,7 +107,7 @@ public static class LaunchSweep
                 buried,
                 Path.Combine(paths.Inbox, stranded.Stem + ".m4a"),
                 Path.Combine(paths.Inbox, stranded.SidecarName),
-                stranded.SalvagedSidecarJson(frames / 48000.0));
+                stranded.SalvagedSidecarJson(frames / (double)PartWavWriter.SampleRate));
         }
         catch (Exception ex) when (ex is IOException or UnauthorizedAccessException or InvalidDataException or InboxCommitException or COMException)
         {

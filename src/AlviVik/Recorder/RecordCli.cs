@@ -49,7 +49,7 @@ public static class RecordCli {
       ReadEntitlement(), aac, new DriveSpace(), new PowerEvents(power),
       new SessionOptions { Diarize = diarize, Log = Console.Error.WriteLine, Screen = screenCapture });
     await session.StartAsync().ConfigureAwait(false);
-    if (session.Phase is SessionPhase.Failed busy) { Console.Error.WriteLine(busy.Message); return 1; }
+    if (session.Phase is SessionPhase.Failed refused) { Console.Error.WriteLine(refused.Message); return 1; }
     Console.WriteLine(seconds is { } bound
       ? $"Recording for {bound.ToString(CultureInfo.InvariantCulture)} s. Press Enter to stop sooner."
       : "Recording. Press Enter to stop.");

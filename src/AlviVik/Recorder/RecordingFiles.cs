@@ -2,6 +2,7 @@ namespace AlviVik.App.Recorder;
 
 using System.Buffers.Binary;
 using System.Globalization;
+using AlviVik.Audio;
 using AlviVik.Core.Store;
 using AlviVik.Core.Text;
 
@@ -60,14 +61,14 @@ public static class RecordingFiles {
     // The sweep takes one frame every 6 frames (one per window) and keeps the loudest per bar.
     try {
       using FileStream stream = new(wav, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 65536, FileOptions.SequentialScan);
-      if (stream.Length < 44) { return null; }
-      long frames = (stream.Length - 44) / 4; // stereo 16-bit: 4 bytes/frame
+      if (stream.Length < PartWavWriter.HeaderBytes) { return null; }
+      long frames = (stream.Length - PartWavWriter.HeaderBytes) / PartWavWriter.BlockAlign; // stereo 16-bit: 4 bytes/frame
       long expected = (frames + 5) / 6; // one window per 6 frames
       if (expected < 2) { return null; } // one window or less: nothing to shape
       const int Bins = 32;
       long binSize = Math.Max(1, expected / Bins);
       int[] peaks = new int[Bins];
-      stream.Seek(44, SeekOrigin.Begin);
+      stream.Seek(PartWavWriter.HeaderBytes, SeekOrigin.Begin);
       byte[] buffer = new byte[4096 * 4 * 6]; // whole frames, a multiple of 24 bytes
       long frame = 0;
       int read;

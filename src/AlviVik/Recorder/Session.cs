@@ -703,8 +703,7 @@ public sealed class Session
                 _micPeak = Math.Max(_micPeak, Math.Abs(v));
             foreach (var v in frame.System)
             {
-                var abs = Math.Abs(v);
-                _sysPeak = Math.Max(_sysPeak, abs);
+                _sysPeak = Math.Max(_sysPeak, Math.Abs(v));
                 if (v != 0)
                     _systemHeard = true;
             }
@@ -800,18 +799,18 @@ public sealed class Session
 
     void OnMicLost(IMicSource from, string message)
     {
-        bool beforeGate;
+        bool pastGate;
         lock (_gate)
         {
             if (!ReferenceEquals(from, _mic))
                 return;
             // Before the mic has opened, this is a refusal, and Start() is still waiting to hear
             // it. After, it is a recording that lost its microphone mid-way
-            beforeGate = _phase is not SessionPhase.Requesting || _micReady.Task.IsCompleted;
-            if (beforeGate)
+            pastGate = _phase is not SessionPhase.Requesting || _micReady.Task.IsCompleted;
+            if (pastGate)
                 _micMissing = true;
         }
-        if (!beforeGate)
+        if (!pastGate)
         {
             _micReady.TrySetResult(message);
             return;
@@ -1239,18 +1238,18 @@ public sealed class Session
         var model = transcript.IsEmpty ? "" : "nemotron-3.5-asr-streaming-0.6b@1120ms+ggml";
         var waveform = RecordingFiles.WaveformOf(path);     // shaped before the file goes
 
-        var at = _paths.Encoding(stem);
+        var encoding = _paths.Encoding(stem);
         var partInbox = Path.Combine(_paths.Inbox, "." + stem + ".part.m4a");
         var audio = Path.Combine(_paths.Inbox, stem + ".m4a");
-        var id = Path.Combine(_paths.Inbox, stem + ".json");
+        var sidecar = Path.Combine(_paths.Inbox, stem + ".json");
         var guid = Guid.NewGuid().ToString().ToUpperInvariant();
         try
         {
-            _aac.Encode(path, at);
+            _aac.Encode(path, encoding);
             new AlviVik.Core.Store.Store(_paths.StoreRoot).EnsureLayout();
-            File.Move(at, partInbox, overwrite: true);
+            File.Move(encoding, partInbox, overwrite: true);
             InboxCommit.Commit(
-                partInbox, audio, id,
+                partInbox, audio, sidecar,
                 RecordingFiles.SidecarJson(
                     guid, _firstBufferAt, seconds, micHeard, transcript.FlatText, model));
         }
@@ -1262,7 +1261,7 @@ public sealed class Session
         {
             // A scratch file that will not go in the inbox is the same failure as one the encoder
             // refused
-            TryDelete(at);
+            TryDelete(encoding);
             return Result(new SessionPhase.Failed(RecordingFiles.IsDiskFull(e)
                 ? DiskFullAtSave
                 : "The recording could not be filed: " + e.Message), text, seconds);
@@ -1272,7 +1271,7 @@ public sealed class Session
         var result = NoteWriter.Write(
             _paths.StoreRoot,
             audio,
-            id,
+            sidecar,
             text,
             _firstBufferAt.ToUnixTimeMilliseconds() / 1000.0,
             seconds,
