@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using AlviVik.Audio;
 using AlviVik.Engine;
 using AlviVik.EngineHost;
@@ -69,6 +70,28 @@ public class EngineHostTests
         Assert.False(ready.Transcribing);
         Assert.Equal("Transcription models · Damaged. Reinstalling AlviVik repairs them.", Assert.Single(ready.Problems));
         Assert.Contains("is not a alvivik-standin-asr model", File.ReadAllText(dir["engine.log"]));
+    }
+
+    [Fact]
+    public async Task A_load_cut_off_by_the_host_ending_fails_instead_of_waiting_forever()
+    {
+        using var dir = new TempDir();
+        await using var client = new EngineClient(StandIn.Host, StandIn.EngineDir, dir["engine.log"]);
+        await client.StartAsync();
+        var host = Process.GetProcesses().Single(p => CommandLine(p).Contains(dir["engine.log"]));
+        await Process.Start("kill", ["-STOP", host.Id.ToString()]).WaitForExitAsync(); // it reads no more
+
+        var load = client.LoadAsync(StandIn.Load(new string('a', 4 << 20)));
+        await Task.Delay(500);
+        host.Kill();
+
+        await Assert.ThrowsAsync<EngineFaultException>(() => load.WaitAsync(TimeSpan.FromSeconds(10)));
+    }
+
+    private static string CommandLine(Process process)
+    {
+        try { return File.ReadAllText($"/proc/{process.Id}/cmdline"); }
+        catch (Exception e) when (e is IOException or UnauthorizedAccessException) { return ""; }
     }
 
     [Fact]
